@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Pulses a CanvasGroup's alpha between 0.25 and 1 only while PanelTreasure is active. At a
+/// flashSpeed of 0.5, one fade takes 1.5 seconds.
+/// </summary>
+public class Shinning : MonoBehaviour
+{
+    private CanvasGroup moonCanvasGroup;
+    public float flashSpeed = 0.5f;
+    private bool isOn = true;//透明度加加逻辑
+    private float maxAlpha = 1.0f;
+    private float minAlpha = 0.25f;        // Use this for initialization
+    void Start()
+    {
+        moonCanvasGroup = GetComponent<CanvasGroup>();
+    }
+    // Update is called once per frame
+    void Update()
+    {
+        if (GameManager.Instance.PanelTreasure.activeInHierarchy)
+        {
+            if (moonCanvasGroup.alpha < maxAlpha && isOn)
+            {
+                moonCanvasGroup.alpha += flashSpeed * Time.deltaTime;
+            }
+            else
+            {
+                // Once alpha reaches the maximum it falls until it is below the minimum, then
+                // rises again.
+                isOn = false;
+                moonCanvasGroup.alpha -= flashSpeed * Time.deltaTime;
+                if (moonCanvasGroup.alpha < minAlpha)
+                {
+                    isOn = true;
+                }
+            }
+        }
+    }
+}
