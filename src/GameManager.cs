@@ -742,7 +742,6 @@ public partial class GameManager : MonoBehaviour
     GameObject BattleTmp;
     List<GameObject> whatunit = new List<GameObject>();
     List<float> turnx;
-    enum BattleState { Place, Choose, Continue, Wait, Doing, End };
     BattleState battlestate;
     string[] goodbuff = { "cure", "work", "store", "hard", "accurate", "invisible", "speedy" };
     string[] badbuff = { "bleed", "poison", "dizzy", "weak", "fragile", "confuse", "slow" };

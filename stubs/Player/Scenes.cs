@@ -1,0 +1,101 @@
+// Stand-in for the Unity player's scenes: the scene files are not written, so the two scenes are
+// built here in code, and each script's null public fields are filled as the scene would fill them.
+using System;
+using System.Reflection;
+using Fungus;
+using UnityEngine;
+
+public static class Scenes
+{
+    // Fields holding panels that the game opens itself start hidden, as in the scene.
+    static readonly string[] hidden = { "HerbCard", "ProgressBar", "ShowCard", "Box", "RandomCard", "RandomCardBack", "Total", "BattleTarget", "BattleEnd" };
+
+    public static void Register()
+    {
+        PlayerLoop.RegisterScene("StartGame", () => AddScript(new GameObject("StartManager"), typeof(StartManager)));
+        PlayerLoop.RegisterScene("MainGame", () =>
+        {
+            GameManager manager = (GameManager)AddScript(new GameObject("GameManager"), typeof(GameManager));
+            AddScript(manager.ProgressBar, typeof(TextAnim));
+            manager.ProgressBar.GetComponent<TextAnim>().speed = 0.2f;
+            GameObject shine = manager.PanelTreasure.transform.GetChild(3).gameObject;
+            shine.AddComponent(typeof(CanvasGroup));
+            AddScript(shine, typeof(Shinning));
+        });
+    }
+
+    /// <summary>
+    /// Adds a script with its fields filled before its Awake runs: the object is off while the
+    /// fields are set, as a scene's objects are loaded before they wake.
+    /// </summary>
+    public static Component AddScript(GameObject target, Type type)
+    {
+        bool active = target.activeSelf;
+        target.SetActive(false);
+        Component script = target.AddComponent(type);
+        Fill(script);
+        target.SetActive(active);
+        return script;
+    }
+
+    static void Fill(Component script)
+    {
+        foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (field.GetValue(script) != null)
+            {
+                continue;
+            }
+            Type type = field.FieldType;
+            if (type == typeof(string))
+            {
+                field.SetValue(script, string.Empty);
+            }
+            else if (type == typeof(GameObject))
+            {
+                field.SetValue(script, NewRoot(field.Name));
+            }
+            else if (typeof(Component).IsAssignableFrom(type))
+            {
+                field.SetValue(script, NewComponent(field.Name, type));
+            }
+            else if (type == typeof(GameObject[]))
+            {
+                GameObject[] objects = new GameObject[6];
+                for (int i = 0; i < objects.Length; i++)
+                {
+                    objects[i] = NewRoot(field.Name + i);
+                }
+                field.SetValue(script, objects);
+            }
+            else if (type == typeof(Sprite[]))
+            {
+                Sprite[] sprites = new Sprite[6];
+                for (int i = 0; i < sprites.Length; i++)
+                {
+                    sprites[i] = (Sprite)Resources.Load(field.Name + i, typeof(Sprite));
+                }
+                field.SetValue(script, sprites);
+            }
+        }
+    }
+
+    static GameObject NewRoot(string name)
+    {
+        GameObject root = new GameObject(name);
+        root.SetActive(!name.StartsWith("Panel") && Array.IndexOf(hidden, name) < 0);
+        return root;
+    }
+
+    static Component NewComponent(string name, Type type)
+    {
+        Component component = new GameObject(name).AddComponent(type);
+        if (component is Flowchart flowchart)
+        {
+            // The game's flowchart holds a number and a name, in that order.
+            flowchart.Variables.Add(new Variable(0));
+            flowchart.Variables.Add(new Variable(string.Empty));
+        }
+        return component;
+    }
+}

@@ -1,0 +1,48 @@
+// Drives the scenes through the player's own commands, one test at a time: the engine's state is
+// global.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class PlayerTest : IDisposable
+{
+    protected readonly StringWriter Output = new StringWriter();
+    protected readonly Session Player;
+    protected readonly string Saves = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+
+    protected PlayerTest()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Saves);
+        Player = new Session(Output);
+    }
+
+    /// <summary>Starts the scene with the rolls fixed.</summary>
+    protected void Start(string scene, int seed = 1)
+    {
+        UnityEngine.Random.InitState(seed);
+        Player.Start(scene);
+    }
+
+    /// <summary>Runs the commands and returns what the player printed for them.</summary>
+    protected string Run(params string[] lines)
+    {
+        int from = Output.GetStringBuilder().Length;
+        foreach (string line in lines)
+        {
+            Player.Run(line);
+        }
+        return Output.ToString().Substring(from);
+    }
+
+    public void Dispose()
+    {
+        Assert.Equal(0, PlayerLoop.Exceptions);
+        if (Directory.Exists(Saves))
+        {
+            Directory.Delete(Saves, true);
+        }
+    }
+}
