@@ -26,6 +26,15 @@ public abstract class PlayerTest : IDisposable
         Player.Start(scene);
     }
 
+    /// <summary>A new game as a new user starts it: named, created, and the opening played to 木屋.</summary>
+    protected string NewGame(string name = "甲", int seed = 1)
+    {
+        Start("MainGame", seed);
+        return Run("type PanelStart/4 " + name, "call StartName", "call StartConfim", "var 1 游戏开始结束", "call FlowEnd");
+    }
+
+    protected GameManager Game => (GameManager)Player.Script();
+
     /// <summary>Runs the commands and returns what the player printed for them.</summary>
     protected string Run(params string[] lines)
     {

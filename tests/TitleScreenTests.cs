@@ -7,9 +7,8 @@ public class TitleScreenTests : PlayerTest
     [Fact]
     public void TipsSavesListAndLoadingACard()
     {
-        Start("MainGame");
-        Run("type PanelStart/4 甲", "call StartName", "call StartConfim", "var 1 游戏开始结束", "call FlowEnd",
-            "type SaveInput 一", "call SaveNormal", "call BackStart");
+        NewGame();
+        Run("type SaveInput 一", "call SaveNormal", "call BackStart");
 
         Assert.Contains("Tips: 提示：", Run("wait 6"));
         Assert.Contains("PanelSave/1/0/一/0: 存档：一", Run("call LoadShow"));
