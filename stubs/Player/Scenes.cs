@@ -34,6 +34,11 @@ public static class Scenes
         target.SetActive(false);
         Component script = target.AddComponent(type);
         Fill(script);
+        if (script is OnImage press)
+        {
+            // The response time its inspector sets; left at 0 a press would end on the next frame.
+            press.Ping = 0.5f;
+        }
         target.SetActive(active);
         return script;
     }
