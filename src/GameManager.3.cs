@@ -515,9 +515,7 @@ public partial class GameManager : MonoBehaviour
             CreateDialog(7, 0, "粗心的猎人", "<color=blue>关于货物……</color>");
         }
 
-        // This block tests the same quest and step as the block above, but offers quest 16 to a
-        // different NPC.
-        if (IsMissStepOnly("健忘症的猎人：一", 0))
+        if (IsMissStepOnly("惩恶扬善：一", 0))
         {
             CreateDialog(16, 0, "宋师叔", "<color=blue>关于强盗令牌……</color>");
         }
