@@ -21,6 +21,8 @@ public static class Scenes
             GameObject shine = manager.PanelTreasure.transform.GetChild(3).gameObject;
             shine.AddComponent(typeof(CanvasGroup));
             AddScript(shine, typeof(Shinning));
+            // The debug panel's input field is typed into before the script first reads it.
+            manager.PanelTest.transform.GetChild(2).GetComponent<UnityEngine.UI.InputField>();
         });
     }
 
