@@ -1,4 +1,4 @@
-using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MapTalkQuestTests : PlayerTest
@@ -26,7 +26,7 @@ public class MapTalkQuestTests : PlayerTest
 
         Run("call BackScene", "call BackScene");
         Assert.Contains("已到达最顶层地图！", Run("call BackScene"));
-        Assert.Equal("江湖", Player.Find("Canvas/HomeScreen/PanelBasic/MapName/Text").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("江湖", Player.Find("Canvas/HomeScreen/PanelBasic/MapName/Text").GetComponent<Text>().text);
         Assert.Equal(12, Game.saveData.Time);
     }
 
