@@ -9,6 +9,8 @@ public static class Scenes
 {
     // Fields holding panels that the game opens itself start hidden, as in the scene.
     static readonly string[] hidden = { "HerbCard", "ProgressBar", "ShowCard", "Box", "RandomCard", "RandomCardBack", "Total", "BattleTarget", "BattleEnd" };
+    // A panel that only a scene button opens, with no script to open it, starts shown.
+    static readonly string[] shown = { "PanelQianDao" };
 
     public static void Register()
     {
@@ -21,6 +23,14 @@ public static class Scenes
             GameObject shine = manager.PanelTreasure.transform.GetChild(3).gameObject;
             shine.AddComponent(typeof(CanvasGroup));
             AddScript(shine, typeof(Shinning));
+            // The treasure chest's button, scene content: it hides the chest and shows the rewards.
+            Transform treasure = manager.PanelTreasure.transform;
+            treasure.GetChild(2).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+            {
+                treasure.GetChild(1).gameObject.SetActive(true);
+                treasure.GetChild(2).gameObject.SetActive(false);
+                treasure.GetChild(3).gameObject.SetActive(false);
+            });
         });
     }
 
@@ -83,7 +93,7 @@ public static class Scenes
     static GameObject NewRoot(string name)
     {
         GameObject root = new GameObject(name);
-        root.SetActive(!name.StartsWith("Panel") && Array.IndexOf(hidden, name) < 0);
+        root.SetActive(Array.IndexOf(shown, name) >= 0 || !name.StartsWith("Panel") && Array.IndexOf(hidden, name) < 0);
         return root;
     }
 
