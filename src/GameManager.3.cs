@@ -719,9 +719,10 @@ public partial class GameManager : MonoBehaviour
     }
     void ShaoXiangCheck()
     {
-        // Whether Good is positive or negative, no money is deducted in this method.
+        // Whether Good is positive or negative, the 5000 money is taken.
         if (saveData.Character.Money >= 5000)
         {
+            AddMoney(-5000);
             if (saveData.Character.Good >= 0)
             {
                 InfoShow("你的善恶是正值，不用洗去罪孽，但钱还是要招收的，阿弥陀佛~");
