@@ -21,6 +21,9 @@ public static class Scenes
             GameObject shine = manager.PanelTreasure.transform.GetChild(3).gameObject;
             shine.AddComponent(typeof(CanvasGroup));
             AddScript(shine, typeof(Shinning));
+            // The market's buy (9) and sell (10) dialogs start closed; UseAction opens them.
+            manager.PanelMarket.transform.GetChild(9).gameObject.SetActive(false);
+            manager.PanelMarket.transform.GetChild(10).gameObject.SetActive(false);
         });
     }
 
