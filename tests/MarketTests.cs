@@ -156,8 +156,9 @@ public class MarketTests : PlayerTest
 
         Save.Character.Attack += 300;
         Run("call BackScene", "click SceneContent/木头人/1/1");
-        while (bounty.Step < int.Parse(bounty.Kind))
+        for (int fights = 0; bounty.Step < int.Parse(bounty.Kind); fights++)
         {
+            Assert.True(fights < 10, "each win over 木头人 counts toward the bounty");
             Fight();
         }
         int money = Save.Character.Money, fame = Save.Character.Fame, exp = Save.Character.Exp;
