@@ -33,6 +33,9 @@ public static class Scenes
                 treasure.GetChild(2).gameObject.SetActive(false);
                 treasure.GetChild(3).gameObject.SetActive(false);
             });
+            // The market's buy (9) and sell (10) dialogs start closed; UseAction opens them.
+            manager.PanelMarket.transform.GetChild(9).gameObject.SetActive(false);
+            manager.PanelMarket.transform.GetChild(10).gameObject.SetActive(false);
         });
     }
 
