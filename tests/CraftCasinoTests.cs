@@ -8,8 +8,6 @@ public class CraftCasinoTests : PlayerTest
     /// <summary>Gives n of the item through the debug panel, as `call Test item` does.</summary>
     void Give(string name, int n)
     {
-        // The panel's input field, as the scene holds it before the script first reads it.
-        Game.PanelTest.transform.GetChild(2).GetComponent<UnityEngine.UI.InputField>();
         Run("type PanelTest/2 " + name);
         Run(Enumerable.Repeat("call Test item", n).ToArray());
     }
