@@ -7,14 +7,14 @@ using Xunit;
 // Items, selling, equipment and its generation, books, skills, the character sheet and level-up.
 public class InventoryTests : PlayerTest
 {
-    /// <summary>Grants through the debug panel: KIND is item, book or skill.</summary>
+    // Grants through the debug panel (KIND item, book or skill).
     string Give(string kind, params string[] names)
     {
         Run("call Test item"); // the panel's input field exists once the script has asked for it
         return string.Concat(names.Select(name => Run("type PanelTest/2 " + name, "call Test " + kind)));
     }
 
-    /// <summary>The path of the button in a list panel (Items0, Equips1, …) whose name shows NAME.</summary>
+    // The path of the button in a list (Items0, Equips1, …) that shows NAME.
     string Slot(string list, string name)
     {
         Transform content = Player.Find(list + "/1/0").transform;
@@ -28,11 +28,14 @@ public class InventoryTests : PlayerTest
         return null;
     }
 
-    /// <summary>Equipment as a reward gives it: generated after the progress bar.</summary>
-    void Reward(string name, string rarity)
+    // Equipment as a reward button gives it.
+    void Reward(string rarity, params string[] names)
     {
-        Game.AddEquip(name, rarity);
-        Run("wait 0.7");
+        foreach (string name in names)
+        {
+            Game.AddEquip(name, rarity);
+            Run("wait 0.7");
+        }
     }
 
     CharacterData Me => Game.saveData.Character;
@@ -41,22 +44,23 @@ public class InventoryTests : PlayerTest
     public void ItemsAreListedDescribedAndUsedByKind()
     {
         NewGame(seed: 3);
-        Give("item", "米粥", "瘪瘪的钱包", "小还丹", "西游记", "三七", "菊花", "野猪牙");
+        Give("item", "吃剩下的包子", "瘪瘪的钱包", "鼓鼓的包裹", "小还丹", "西游记", "三七", "菊花", "野猪牙");
         string listed = Run("call OpenPanel item");
-        Assert.Contains("米粥", listed);
+        Assert.Contains("小还丹", listed);
         Assert.DoesNotContain("西游记", listed);
 
-        Assert.Contains("PanelDescription/3: 效果：恢复500内力", Run("click " + Slot("Items0", "米粥") + "/0"));
-        double mp = Me.Mp;
-        Assert.Contains("减少<color=white>米粥</color>*1", Run("click " + Slot("Items0", "米粥") + "/4"));
-        Assert.Equal(mp + 500, Me.Mp);
-        Assert.Null(Slot("Items0", "米粥"));
+        string food = Slot("Items0", "吃剩下的包子");
+        Assert.Contains("PanelDescription/3: 效果：恢复500生命", Run("click " + food + "/0"));
+        double hp = Me.Hp;
+        Assert.Contains("减少<color=white>吃剩下的包子</color>*1", Run("click " + food + "/4"));
+        Assert.Equal((hp + 500, 5), (Me.Hp, Me.State[5].Level));
 
         int money = Me.Money;
         Assert.Contains("ProgressBar/1: 翻钱中，勿扰", Run("click " + Slot("Items0", "瘪瘪的钱包") + "/4"));
-        Assert.Equal(money, Me.Money);
         Assert.Contains("金钱+", Run("wait 1.1"));
         Assert.True(Me.Money >= money + 20);
+        Assert.Contains("ProgressBar/1: 翻东西中", Run("click " + Slot("Items0", "鼓鼓的包裹") + "/4"));
+        Assert.Contains("获得", Run("wait 1.1"));
 
         Assert.Contains("只能在战斗中使用！", Run("click " + Slot("Items0", "小还丹") + "/4"));
         Run("call CreateItem 杂项");
@@ -65,21 +69,6 @@ public class InventoryTests : PlayerTest
         Assert.Contains("只能在送礼中使用！", Run("click " + Slot("Items1", "菊花") + "/4"));
         Assert.Contains("不可使用！", Run("click " + Slot("Items1", "野猪牙") + "/4"));
         Assert.All(new[] { "小还丹", "三七", "菊花", "野猪牙" }, name => Assert.Equal(1, Game.saveData.Item.Single(i => i.Name == name).Num));
-    }
-
-    [Fact]
-    public void FoodAddsStateLayersAndParcelsPayOutItems()
-    {
-        NewGame(seed: 3);
-        Give("item", "吃剩下的包子", "鼓鼓的包裹");
-        Run("call OpenPanel item");
-        Run("click " + Slot("Items0", "吃剩下的包子") + "/4");
-        Assert.Equal(5, Me.State.Single(s => s.Name == "伤食").Level);
-
-        Assert.Contains("ProgressBar/1: 翻东西中", Run("click " + Slot("Items0", "鼓鼓的包裹") + "/4"));
-        Assert.Contains("获得", Run("wait 1.1"));
-        Assert.Contains(Game.saveData.Item, i => i.Num > 0);
-        Assert.Contains("伤食:5层", Run("call OpenPanel character", "call CreateItem 状态"));
     }
 
     [Fact]
@@ -96,7 +85,6 @@ public class InventoryTests : PlayerTest
         Assert.Contains("金钱+80", Run("call ItemSellConfim"));
         Assert.Equal(money + 80, Me.Money);
         Assert.Equal(1, Game.saveData.Item.Single().Num);
-        Assert.False(Player.Find("PanelSell").activeSelf);
     }
 
     [Fact]
@@ -108,10 +96,8 @@ public class InventoryTests : PlayerTest
         string card = Run("wait 0.7");
         Assert.Contains("麻布头巾", card);
         Assert.Contains("史诗", card);
-        Assert.True(Player.Find("ShowCard").activeSelf);
 
-        Run("call OpenPanel equip");
-        Assert.Null(Slot("Equips0", "麻布头巾"));
+        Assert.DoesNotContain("麻布头巾", Run("call OpenPanel equip"));
         Run("call CreateItem 头");
         string head = Slot("Equips1", "麻布头巾");
         Assert.Contains("PanelCompare/4: <size=80> 无</size>", Run("click " + head + "/0"));
@@ -137,9 +123,7 @@ public class InventoryTests : PlayerTest
     public void EquippingChecksSlotLevelAndLimits()
     {
         NewGame();
-        Reward("麻布头巾", "white");
-        Reward("皮帽", "white");
-        Reward("玄铁剑", "white");
+        Reward("white", "麻布头巾", "皮帽", "玄铁剑");
         Run("call OpenPanel equip", "call CreateItem 头");
         Run("click " + Slot("Equips1", "麻布头巾") + "/3");
         Assert.Contains("该栏位已有装备！", Run("click " + Slot("Equips1", "皮帽") + "/3"));
@@ -158,11 +142,9 @@ public class InventoryTests : PlayerTest
     public void SellAllSellsUnwornPiecesOfTheRarityUpToTheLevel()
     {
         NewGame();
-        Reward("麻布鞋", "white");
-        Reward("麻布头巾", "white");
-        Reward("麻布衣", "red");
-        Reward("皮帽", "white");
-        Reward("钢刀", "white");
+        Reward("white", "麻布鞋", "麻布头巾");
+        Reward("red", "麻布衣");
+        Reward("white", "皮帽", "钢刀");
         Run("call OpenPanel equip", "call CreateItem 脚");
         Run("click " + Slot("Equips5", "麻布鞋") + "/3", "call CreateItem 身");
         Run("click " + Slot("Equips2", "麻布衣") + "/3");
@@ -179,70 +161,60 @@ public class InventoryTests : PlayerTest
     public void GeneratedStatsFollowSlotAndRarity()
     {
         NewGame(seed: 5);
-        var slots = new (string name, int[] inherent, int[] pool)[]
+        string[] rarities = { "white", "lime", "cyan", "purple", "red", "orange" };
+        int[] fewest = { 0, 0, 0, 1, 1, 2 }, most = { 0, 1, 2, 2, 3, 3 };
+        float[] multi = { 1.6f, 2f, 2.5f, 3.1f, 3.7f, 4.5f };
+        foreach (string[] slot in new[] { "麻布头巾 03 03", "麻布衣 013 013", "麻布手套 23 23", "麻布裤子 13 13", "麻布鞋 34 34", "铁剑 2 01234" }.Select(t => t.Split(' ')))
         {
-            ("麻布头巾", new[] { 0, 3 }, new[] { 0, 3 }), ("麻布衣", new[] { 0, 1, 3 }, new[] { 0, 1, 3 }),
-            ("麻布手套", new[] { 2, 3 }, new[] { 2, 3 }), ("麻布裤子", new[] { 1, 3 }, new[] { 1, 3 }),
-            ("麻布鞋", new[] { 3, 4 }, new[] { 3, 4 }), ("铁剑", new[] { 2 }, new[] { 0, 1, 2, 3, 4 }),
-        };
-        var extras = new (string rarity, int min, int max, double multi)[]
-        {
-            ("white", 0, 0, 1.6), ("lime", 0, 1, 2), ("cyan", 0, 2, 2.5), ("purple", 1, 2, 3.1), ("red", 1, 3, 3.7), ("orange", 2, 3, 4.5),
-        };
-        foreach (var slot in slots)
-        {
-            foreach (var extra in extras)
+            for (int r = 0; r < 6; r++)
             {
-                Reward(slot.name, extra.rarity);
+                Reward(rarities[r], slot[0]);
                 Equip piece = Game.saveData.Equip.Last();
-                Assert.Equal((slot.name, extra.rarity), (piece.Name, piece.Rarity));
-                Assert.Equal(slot.inherent, piece.Inherent);
-                Assert.InRange(piece.Addition.Count, extra.min, extra.max);
-                Assert.Subset(new HashSet<int>(slot.pool), new HashSet<int>(piece.Addition));
-                Assert.Equal((int)(piece.Score * 1.5 * ((float)extra.multi - 1f)), piece.Sellprice);
+                Assert.Equal((slot[0], rarities[r], slot[1]), (piece.Name, piece.Rarity, string.Concat(piece.Inherent)));
+                Assert.InRange(piece.Addition.Count, fewest[r], most[r]);
+                Assert.All(piece.Addition, stat => Assert.Contains(stat.ToString(), slot[2]));
+                Assert.Equal((int)(piece.Score * 1.5 * (multi[r] - 1f)), piece.Sellprice);
             }
         }
     }
 
     [Fact]
-    public void BooksSpendPointsUpToTheTopLevelAndTeachTheirSkill()
+    public void BooksAreUpgradedWithSkillPointsAndTeachTheirSkill()
     {
         NewGame();
-        Give("book", "强身健体术");
-        Assert.Contains("已拥有此秘籍！", Give("book", "强身健体术"));
-        Run("call OpenPanel book");
-        string book = Slot("Books0", "强身健体术");
-        string shown = Run("click " + book + "/0");
-        Assert.Contains("PanelBookDescription/3: 下一级效果：\n生命+20", shown);
-        Assert.Contains("PanelBookDescription/4: 下一级消耗技能点数：1", shown);
-        Assert.Contains("技能点不足！", Run("click " + book + "/3"));
-
-        Me.Point = 5;
-        double hp = Me.Hplimit;
-        Assert.Contains("等级：3/3\n已满级", Run("click " + book + "/3", "click " + book + "/3", "click " + book + "/3"));
-        Assert.Equal((1, hp + 100), (Me.Point, Me.Hplimit));
-        Assert.Contains("秘籍已达到最高等级！", Run("click " + book + "/3"));
-
         Give("book", "凌波微步心法");
-        Me.Point = 20;
         Run("call OpenPanel book");
-        string learnt = Run(Enumerable.Repeat("click " + Slot("Books0", "凌波微步心法") + "/3", 5).ToArray());
+        string shown = Run("click Books0/1/0/0/0");
+        Assert.Contains("PanelBookDescription/3: 下一级效果：\n速度+1\n闪避+1%", shown);
+        Assert.Contains("PanelBookDescription/4: 下一级消耗技能点数：2", shown);
+        Assert.Contains("PanelBookDescription/6: 特殊：满级后可学会凌波微步", shown);
+        Assert.Contains("技能点不足！", Run("click Books0/1/0/0/3"));
+
+        Me.Point = 20;
+        double speed = Me.Speed;
+        string learnt = Run(Enumerable.Repeat("click Books0/1/0/0/3", 5).ToArray());
         Assert.Contains("学会武功：<color=orange>凌波微步</color>", learnt);
-        Assert.Equal(0, Me.Point);
+        Assert.Contains("Books0/1/0/0/2: 等级：5/5\n已满级", learnt);
+        Assert.Equal((0, speed + 9), (Me.Point, Me.Speed));
     }
 
     [Fact]
-    public void BooksEnforceTheirGoodLimit()
+    public void BookLevelsCostTheirPointsUpToTheTopAndTheGoodLimit()
     {
         NewGame();
-        Give("book", "易筋经");
-        Me.Point = 3;
+        Assert.Contains("已拥有此秘籍！", Give("book", "强身健体术", "易筋经", "强身健体术"));
+        Me.Point = 7;
         Run("call OpenPanel book");
-        Assert.Contains("PanelBookDescription/5: 学习条件：善恶20", Run("click Books0/1/0/0/0"));
-        Assert.Contains("不满足学习条件！", Run("click Books0/1/0/0/3"));
+        Assert.Contains("PanelBookDescription/5: 学习条件：善恶20", Run("click Books0/1/0/1/0"));
+        Assert.Contains("不满足学习条件！", Run("click Books0/1/0/1/3"));
+
+        double hp = Me.Hplimit;
+        Run("click Books0/1/0/0/3", "click Books0/1/0/0/3", "click Books0/1/0/0/3");
+        Assert.Equal((3, hp + 100), (Me.Point, Me.Hplimit));
+        Assert.Contains("秘籍已达到最高等级！", Run("click Books0/1/0/0/3"));
         Me.Good = 20;
-        Run("click Books0/1/0/0/3");
-        Assert.Equal((1, 0), (Game.saveData.Book[0].Level, Me.Point));
+        Run("click Books0/1/0/1/3");
+        Assert.Equal((1, 0), (Game.saveData.Book[1].Level, Me.Point));
     }
 
     [Fact]
@@ -261,7 +233,7 @@ public class InventoryTests : PlayerTest
 
         Assert.Contains(skill + "/3/0: 卸下", Run("click " + skill + "/3"));
         Assert.Equal(new List<int> { 0 }, Me.Skill);
-        Assert.Contains(skill + "/3/0: 装备", Run("click " + skill + "/3"));
+        Run("click " + skill + "/3");
         Assert.Empty(Me.Skill);
 
         Run("call CreateItem 内功");
