@@ -10,7 +10,6 @@ public class InventoryTests : PlayerTest
     // Grants through the debug panel (KIND item, book or skill).
     string Give(string kind, params string[] names)
     {
-        Run("call Test item"); // the panel's input field exists once the script has asked for it
         return string.Concat(names.Select(name => Run("type PanelTest/2 " + name, "call Test " + kind)));
     }
 
