@@ -32,9 +32,10 @@ public partial class GameManager : MonoBehaviour
                             // A confused unit attacks a random unit. That unit can be itself or an
                             // ally, and it can already be dead.
                             target = new int[] { Random.Range(0, m_units.Count) };
-                            // NormalAttack already starts WaitEnd. Because pretrue is now false,
-                            // the else branch below starts a second WaitEnd for the same turn.
+                            // NormalAttack already starts WaitEnd, which ends this turn, so
+                            // return rather than start a second WaitEnd below.
                             NormalAttack(a);
+                            return;
                         }
                     }
                 }
