@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class BattleTests : PlayerTest
@@ -23,9 +23,9 @@ public class BattleTests : PlayerTest
     }
 
     /// <summary>A new game with 花拳绣腿 learnt and equipped and one 小还丹 held.</summary>
-    void Armed(int seed = 1)
+    void Armed()
     {
-        NewGame(seed: seed);
+        NewGame();
         Run("var 1 花拳绣腿", "call FlowSkill", "call OpenPanel skill", "click Skills0/1/0/0/3", "var 0 1", "var 1 小还丹", "call FlowItem");
     }
 
@@ -197,5 +197,25 @@ public class BattleTests : PlayerTest
         string turn = MyTurn() + Run("wait 0.6");
         Assert.Contains("甲</color>触发了迷惑状态！", turn);
         Assert.Single(Regex.Matches(turn, "甲</color>结束行动"));
+    }
+
+    [Fact]
+    public void EnemiesCastSkillsAndTakeMedicine()
+    {
+        NewGame();
+        CharacterData me = Game.saveData.Character;
+        me.Hp = me.Hplimit = 100000;
+        Run("var 0 8", "call FlowBattle");
+        Units[1].Hp = 200;
+        Units[1].Mp = 100;
+        Assert.Contains("少林弟子</color>施放了<color=white>花拳绣腿</color>", MyTurn());
+        Assert.Equal(100 - 20 + 468 * 0.05, Units[1].Mp, 3);
+
+        string log = string.Empty;
+        for (int i = 0; i < 12 && !log.Contains("使用了"); i++)
+        {
+            log = Run("call PlayerAction attack", "click BattleTarget/2/0") + MyTurn();
+        }
+        Assert.Contains("少林弟子</color>使用了<color=lime>金疮药</color>", log);
     }
 }
