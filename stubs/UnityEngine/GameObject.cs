@@ -241,11 +241,6 @@ namespace UnityEngine
 
         public int childCount { get { return owner.children.Count; } }
 
-        public Transform parent
-        {
-            get { return owner.parentObject == null ? null : owner.parentObject.transform; }
-        }
-
         // Creates blank active children up to index.
         public Transform GetChild(int index)
         {
