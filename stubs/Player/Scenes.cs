@@ -36,6 +36,8 @@ public static class Scenes
             // The market's buy (9) and sell (10) dialogs start closed; UseAction opens them.
             manager.PanelMarket.transform.GetChild(9).gameObject.SetActive(false);
             manager.PanelMarket.transform.GetChild(10).gameObject.SetActive(false);
+            // The idle panel's help box (6) starts closed; GuajiHelp toggles it.
+            manager.PanelGuaji.transform.GetChild(6).gameObject.SetActive(false);
         });
     }
 
