@@ -12,8 +12,6 @@ public class CraftCasinoTests : PlayerTest
         Run(Enumerable.Repeat("call Test item", n).ToArray());
     }
 
-    int Held(string name) => Game.saveData.Item.Where(i => i.Name == name).Sum(i => i.Num);
-
     [Fact]
     public void IdleCardStartsASlotThatPaysOnceDone()
     {

@@ -2,6 +2,7 @@
 // global.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +35,9 @@ public abstract class PlayerTest : IDisposable
     }
 
     protected GameManager Game => (GameManager)Player.Script();
+
+    /// <summary>How many of the item the bag holds.</summary>
+    protected int Held(string item) => Game.saveData.Item.Where(i => i.Name == item).Sum(i => i.Num);
 
     /// <summary>Runs the commands and returns what the player printed for them.</summary>
     protected string Run(params string[] lines)

@@ -23,8 +23,6 @@ public class TradeTests : PlayerTest
     /// <summary>The messages sent to the story's flowchart.</summary>
     List<string> Told => Game.MainFlowChart.Messages;
 
-    int Held(string item) => Game.saveData.Item.Where(i => i.Name == item).Sum(i => i.Num);
-
     /// <summary>The steal's rolls: the price formula's jitter, then the roll against the chance.</summary>
     static bool Steal(Func<float, float, float> d, Func<float, bool> ok)
     {
