@@ -24,7 +24,6 @@ public class MiniGameTests : PlayerTest
         }
     }
 
-    int Has(string item) => Game.saveData.Item.Where(i => i.Name == item).Sum(i => i.Num);
 
     GameObject Child(string path, int index) => Player.Find(path).transform.GetChild(index).gameObject;
 
@@ -58,7 +57,7 @@ public class MiniGameTests : PlayerTest
         string won = ClickAllPairs();
 
         Assert.Contains("采药成功！获得", won);
-        Assert.Equal(1, new[] { "三七", "山药", "黄连" }.Sum(Has));
+        Assert.Equal(1, new[] { "三七", "山药", "黄连" }.Sum(Held));
         Assert.Equal(0, Player.Find("HerbCard/1").transform.childCount);
     }
 
@@ -137,8 +136,8 @@ public class MiniGameTests : PlayerTest
 
         Assert.Contains("PanelQianDao/0/0: 已领取", claimed);
         Assert.Equal(2000, Game.saveData.Character.Money);
-        Assert.Equal(1, Has("寻宝券"));
-        Assert.Equal(2, Has("木头人挂机卡"));
+        Assert.Equal(1, Held("寻宝券"));
+        Assert.Equal(2, Held("木头人挂机卡"));
         Assert.Equal(1, Game.saveData.Qiandaotimes);
     }
 
@@ -162,8 +161,8 @@ public class MiniGameTests : PlayerTest
 
         Assert.Equal(7, Game.saveData.Qiandaotimes);
         Assert.Equal(1000 + 34000, Game.saveData.Character.Money);
-        Assert.Equal(15, Has("寻宝券"));
-        Assert.Equal(6, Has("飞龙寨主挂机卡"));
+        Assert.Equal(15, Held("寻宝券"));
+        Assert.Equal(6, Held("飞龙寨主挂机卡"));
         Assert.All(Enumerable.Range(0, 7), i => Assert.Equal("已领取", Child("PanelQianDao/" + i, 0).GetComponent<UnityEngine.UI.Text>().text));
     }
 
@@ -177,7 +176,7 @@ public class MiniGameTests : PlayerTest
         Assert.Equal(1f, shine.alpha);
 
         Assert.Contains("ProgressBar/1: 初级寻宝中", Run("call BuyTreasure 0"));
-        Assert.Equal(0, Has("寻宝券"));
+        Assert.Equal(0, Held("寻宝券"));
         Run("wait 2.1");
         Assert.True(Player.Find("PanelTreasure").activeSelf);
         Assert.True(Child("PanelTreasure", 3).activeSelf);
@@ -208,12 +207,12 @@ public class MiniGameTests : PlayerTest
         Assert.Contains("寻宝券不足！", Run("call BuyTreasure 0"));
         Give("寻宝券", 12);
         Assert.Contains("中级寻宝中", Run("call BuyTreasure 1"));
-        Assert.Equal(9, Has("寻宝券"));
+        Assert.Equal(9, Held("寻宝券"));
         Run("wait 3");
         Assert.Contains("寻宝券不足！", Run("call BuyTreasure 2"));
         Give("寻宝券", 1);
         Assert.Contains("高级寻宝中", Run("call BuyTreasure 2"));
-        Assert.Equal(0, Has("寻宝券"));
+        Assert.Equal(0, Held("寻宝券"));
         Run("wait 4", "click PanelTreasure/2");
         Assert.InRange(int.Parse(Child("PanelTreasure/1/2/0", 0).transform.GetChild(1).name), 10000, 29999);
     }
