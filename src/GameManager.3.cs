@@ -67,9 +67,7 @@ public partial class GameManager : MonoBehaviour
         else
         {
             InfoShow("暗取失败！好感度-5");
-            // The message says -5, but 10 is subtracted directly from Feeling, without going
-            // through AddFeeling.
-            saveData.Npc[npcname].Feeling -= 10;
+            saveData.Npc[npcname].Feeling -= 5;
         }
     }
 

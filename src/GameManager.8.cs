@@ -322,7 +322,7 @@ public partial class GameManager : MonoBehaviour
         else
         {
             int id;
-            for (id = 0; id < saveData.Skill.Count; id++)
+            for (id = 0; id < saveData.Skill.Count && m_units[unitnow].m_kind == "player"; id++)
             {//先加武功经验值
                 if (saveData.Skill[id].Name == a)
                 {//找到id后，判断can加经验，当加满后level up

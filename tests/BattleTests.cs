@@ -205,11 +205,13 @@ public class BattleTests : PlayerTest
         NewGame();
         CharacterData me = Game.saveData.Character;
         me.Hp = me.Hplimit = 100000;
-        Run("var 0 8", "call FlowBattle");
+        Run("var 1 花拳绣腿", "call FlowSkill", "var 0 8", "call FlowBattle");
         Units[1].Hp = 200;
         Units[1].Mp = 100;
         Assert.Contains("少林弟子</color>施放了<color=white>花拳绣腿</color>", MyTurn());
         Assert.Equal(100 - 20 + 468 * 0.05, Units[1].Mp, 3);
+        Skill mine = Game.saveData.Skill.Single(s => s.Name == "花拳绣腿");
+        Assert.Equal((0, 0), (mine.Level, mine.Use));
 
         string log = string.Empty;
         for (int i = 0; i < 12 && !log.Contains("使用了"); i++)

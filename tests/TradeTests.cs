@@ -144,9 +144,10 @@ public class TradeTests : PlayerTest
         Assert.Equal(1, Held("鲅鱼"));
         Assert.Equal(1, Person("李小渔").Item.Single().Num);
 
+        int feeling = Person("李小渔").Feeling;
         Seed(d => Steal(d, r => r > 0.9f));
         Assert.Contains("暗取失败！好感度-5", Run("click " + Grid + "0", "click Box/1/1"));
-        Assert.Equal(-10, Person("李小渔").Feeling);
+        Assert.Equal(feeling - 5, Person("李小渔").Feeling);
         Assert.Equal(1, Held("鲅鱼"));
 
         Seed(d => Steal(d, r => r < 0.5f));
