@@ -751,9 +751,10 @@ public partial class GameManager : MonoBehaviour
             BattleEnd.transform.GetChild(0).GetComponent<Text>().text = "<color=cyan>逃跑</color>";
             BattleEnd.transform.GetChild(1).GetComponent<Text>().text = "保存实力也不失为一种对策";
         }
-        // Hp and Mp carry back into the save whatever the outcome, including defeat and escape.
-        saveData.Character.Hp = m_units[0].Hp;
-        saveData.Character.Mp = m_units[0].Mp;
+        // Hp and Mp carry back into the save whatever the outcome, including defeat and escape,
+        // with the state bonus that BattleCommon applied taken off again.
+        saveData.Character.Hp = m_units[0].Hp / (1 + saveData.Character.State[0].Level / 100f - 0.75f * saveData.Character.State[5].Level / 100f);
+        saveData.Character.Mp = m_units[0].Mp / (1 + saveData.Character.State[1].Level / 100f - 0.75f * saveData.Character.State[5].Level / 100f);
         BattleEnd.SetActive(true);
     }
     bool battlecheck()

@@ -129,11 +129,12 @@ public partial class GameManager : MonoBehaviour
         else
         {//随机普通攻击或攻击技能
             List<int> useable = new List<int>();
-            // kind is never reset inside the loop. Once a skill marked 嗜血 is seen, every later
-            // skill is also checked against HP, and the chosen skill is paid from HP.
+            // kind is set for each skill: one marked 嗜血 is checked against HP, any other
+            // against MP.
             int kind = 0;
             for (int i = 0; i < m_units[a].m_skill.Count; i++)
             {
+                kind = 0;
                 for (int j = 0; j < gameData.Skill[WhatSkill(m_units[a].m_skill[i].Name)].Special.Length; j++)
                 {//判断是否消耗生命的技能
                     if (gameData.Skill[WhatSkill(m_units[a].m_skill[i].Name)].Special[j] == "嗜血")
@@ -161,7 +162,8 @@ public partial class GameManager : MonoBehaviour
                 {
                     target = new int[1];
                     int b = useable[Random.Range(0, useable.Count)];
-                    if (kind == 0)
+                    // The chosen skill is paid from HP only if it is itself marked 嗜血.
+                    if (System.Array.IndexOf(gameData.Skill[WhatSkill(m_units[a].m_skill[b].Name)].Special, "嗜血") < 0)
                     {
                         m_units[unitnow].Mp -= gameData.Skill[WhatSkill(m_units[a].m_skill[b].Name)].Mp[m_units[a].m_skill[b].Level];
                     }
@@ -641,10 +643,6 @@ public partial class GameManager : MonoBehaviour
                 {
                     accurate += 0.005f * m_units[who].m_buff[i].Layer;
                 }
-                if (m_units[who].m_buff[i].Name == "invisible")
-                {
-                    invisible += 0.005f * m_units[who].m_buff[i].Layer;
-                }
             }
         }
         // Every hit is rolled separately for each target, for times hits. A crit multiplies only
@@ -671,8 +669,9 @@ public partial class GameManager : MonoBehaviour
                 {
                     realdamage = 1;
                 }
-                // The dodge roll uses the attacker's dodge stat and buff, not the target's.
-                if (Random.Range(0f, 1f) < m_units[who].dodge + invisible)
+                // The dodge roll uses the target's dodge stat and its invisible buff.
+                invisible = 0.005f * m_units[target[j]].m_buff.Find(b => b.Name == "invisible").Layer;
+                if (Random.Range(0f, 1f) < m_units[target[j]].dodge + invisible)
                 {
                     realdamage = 0;
                     whatunit[target[j]].transform.GetChild(9).GetComponent<Text>().text = "<color=blue>闪避</color>";

@@ -108,6 +108,7 @@ public class BattleTests : PlayerTest
         string won = Run("click BattleTarget/2/0");
 
         Assert.Contains("BattleEnd/0: <color=yellow>胜利</color>", won);
+        Assert.Equal(Units[0].Hp, me.Hp * (1 + 10 / 100f - 0.75f * 10 / 100f), 3);
         Match got = Regex.Match(won, @"BattleEnd/1: 获得(\d+)经验 (\d+)金钱(.*)");
         Assert.Equal(int.Parse(got.Groups[1].Value), me.Exp);
         Assert.Equal(money + int.Parse(got.Groups[2].Value), me.Money);
@@ -171,6 +172,12 @@ public class BattleTests : PlayerTest
         Run("call PlayerAction attack");
         Assert.Contains("<color=red>-1.00</color>", Run("click BattleTarget/2/0"));
         Assert.Equal(214, Units[1].Hp, 3);
+
+        Units[1].dodge = 1;
+        MyTurn();
+        Run("call PlayerAction attack");
+        Assert.Contains("闪避", Run("click BattleTarget/2/0"));
+        Assert.Equal(214, Units[1].Hp, 3);
     }
 
     [Fact]
@@ -219,5 +226,26 @@ public class BattleTests : PlayerTest
             log = Run("call PlayerAction attack", "click BattleTarget/2/0") + MyTurn();
         }
         Assert.Contains("少林弟子</color>使用了<color=lime>金疮药</color>", log);
+    }
+
+    [Fact]
+    public void AnEnemysBloodSkillLeavesItsOtherSkillsOnMp()
+    {
+        NewGame();
+        CharacterData me = Game.saveData.Character;
+        me.Hp = me.Hplimit = 100000;
+        me.Attack = 0;
+        Game.saveData.Npc.Find(n => n.Name == "少林弟子").Skill.Insert(0, new BattleSkill("九阴白骨爪", 0));
+        Run("var 0 8", "call FlowBattle");
+        Units[1].Hp = Units[1].m_hp = 50; // 九阴白骨爪 costs 80 HP
+        Units[1].Mp = Units[1].m_mp = 10; // 花拳绣腿 costs 20 MP
+
+        string log = MyTurn();
+        for (int i = 0; i < 3; i++)
+        {
+            log += Run("call PlayerAction attack", "click BattleTarget/2/0") + MyTurn();
+        }
+        Assert.Contains("少林弟子</color>结束行动", log);
+        Assert.DoesNotContain("少林弟子</color>施放了", log);
     }
 }
