@@ -213,7 +213,10 @@ public partial class GameManager : MonoBehaviour
     {
         // The file name comes from PlayerPrefs, because the scene was reloaded after the player
         // chose it in LoadConfim.
-        StreamReader read = new StreamReader(Application.persistentDataPath + ("/GameSave") + PlayerPrefs.GetString("loadname") + ".json");
+        // The flag is cleared first, so a save that fails to read is not tried again on the next
+        // launch; the reader is closed however the load ends.
+        PlayerPrefs.SetInt("isload", 0);
+        using StreamReader read = new StreamReader(Application.persistentDataPath + ("/GameSave") + PlayerPrefs.GetString("loadname") + ".json");
         string decrypt = ConductDecrypt(read.ReadToEnd(), damn);//读为解密状态
         saveData = JsonMapper.ToObject<SaveData>(decrypt);//读取的数据
         // Saves that store Update as 0 are raised to 1 on load.
@@ -226,7 +229,6 @@ public partial class GameManager : MonoBehaviour
         // save reads.
         MapConfim(saveData.Mapname);
         read.Close();
-        PlayerPrefs.SetInt("isload", 0);
         InfoShow("已读取存档！");
     }
     string loadname;
@@ -598,17 +600,20 @@ public partial class GameManager : MonoBehaviour
         MessageShow("你来到了" + mapName);
     }
     /// <summary>
-    /// The parent is any map whose Content lists the current map. With several parents, MapConfim
-    /// and AddTime run once per match, and the last match decides the map.
+    /// The parent is any map whose Content lists the current map. The current map is read once,
+    /// before MapConfim rewrites the label, so the parent's own parent does not match as well.
+    /// With several parents, MapConfim and AddTime run once per match, and the last match decides
+    /// the map.
     /// </summary>
     public void BackScene()
     {
         bool haveback = false;
+        string now = GameObject.Find("Canvas/HomeScreen/PanelBasic/MapName/Text").GetComponent<Text>().text;
         for (int i = 0; i < gameData.Map.Count; i++)
         {
             for (int j = 0; j < gameData.Map[i].Content.Count; j++)
             {
-                if (gameData.Map[i].Content[j] == GameObject.Find("Canvas/HomeScreen/PanelBasic/MapName/Text").GetComponent<Text>().text)
+                if (gameData.Map[i].Content[j] == now)
                 {
                     MapConfim(gameData.Map[i].Name);
                     AddTime(1);

@@ -17,6 +17,8 @@ public class MapTalkQuestTests : PlayerTest
     public void PlaceCardsTravelAndBackSceneClimbsToTheTop()
     {
         NewGame();
+        Game.gameData.Map.Add(Game.gameData.Map[0]); // 江湖 now comes after 新手村, which it lists
+        Game.gameData.Map.RemoveAt(0);
 
         string village = Run("call BackScene");
         Assert.Contains("SceneContent/李小渔/1/0/0: 查看", village);
