@@ -36,8 +36,8 @@ public partial class GameManager : MonoBehaviour
         // The object's name indexes saveData.Equip, and cename takes that same index, so the
         // rarity colour comes from the save entry rather than from gameData.
         PanelCompare.transform.GetChild(2).GetComponent<Text>().text = "" + cename(int.Parse(a.name)) + "\n\n种类：" + saveData.Equip[int.Parse(a.name)].Kind + "\n\n效果：" + saveData.Equip[int.Parse(a.name)].Effect + "\n\n等级：" + saveData.Equip[int.Parse(a.name)].Level + "\n\n售卖价格：" + saveData.Equip[int.Parse(a.name)].Sellprice;
-        // An empty Limit list prints "无"; a non-empty one prints only the label, with no limit
-        // entries after it.
+        // An empty Limit list prints "无"; a non-empty one prints the label and each limit as a
+        // name and a number followed by a space, for example "限制：刀剑40 ".
         if (saveData.Equip[int.Parse(a.name)].Limit.Count == 0)
         { 
             PanelCompare.transform.GetChild(2).GetComponent<Text>().text += "\n\n限制：无";
@@ -45,6 +45,10 @@ public partial class GameManager : MonoBehaviour
         else
         {
             PanelCompare.transform.GetChild(2).GetComponent<Text>().text += "\n\n限制：";
+            for (int j = 0; j < saveData.Equip[int.Parse(a.name)].Limit.Count; j++)
+            {
+                PanelCompare.transform.GetChild(2).GetComponent<Text>().text += saveData.Equip[int.Parse(a.name)].Limit[j].Name + saveData.Equip[int.Parse(a.name)].Limit[j].Num + " ";
+            }
         }
         // The score is shown with two decimals, for example 12.3456 becomes "12.35".
         PanelCompare.transform.GetChild(2).GetComponent<Text>().text += "\n\n评分：" + string.Format("{0:f2}", saveData.Equip[int.Parse(a.name)].Score);
@@ -79,6 +83,10 @@ public partial class GameManager : MonoBehaviour
             else
             {
                 PanelCompare.transform.GetChild(4).GetComponent<Text>().text += "\n\n限制：";
+                for (int j = 0; j < saveData.Equip[id].Limit.Count; j++)
+                {
+                    PanelCompare.transform.GetChild(4).GetComponent<Text>().text += saveData.Equip[id].Limit[j].Name + saveData.Equip[id].Limit[j].Num + " ";
+                }
             }
             PanelCompare.transform.GetChild(4).GetComponent<Text>().text += "\n\n评分：" + string.Format("{0:f2}", saveData.Equip[id].Score);
         }

@@ -49,7 +49,9 @@ public partial class GameManager : MonoBehaviour
         }
         if (!isexist)
         {
-            saveData.Skill.Add(gameData.Skill[WhatSkill(a)]);
+            // A copy of the template is added, so the scaling below and later training leave
+            // gameData unchanged.
+            saveData.Skill.Add(LitJson.JsonMapper.ToObject<Skill>(LitJson.JsonMapper.ToJson(gameData.Skill[WhatSkill(a)])));
             // Works on the entry just appended, which is always the last one in saveData.Skill.
             for (int d = 0; d < saveData.Skill[saveData.Skill.Count - 1].Needuse.Length; d++)
             {
@@ -923,7 +925,12 @@ public partial class GameManager : MonoBehaviour
     }
     public void CasinoAdd()
     {
-        if (casinokind == 0)
+        // The stake is fixed while a roll or a set is unfinished.
+        if (iscasino)
+        {
+            InfoShow("请完成当前赌局！");
+        }
+        else if (casinokind == 0)
         {
             // For dice the stake can rise until it equals the chips held: 5 chips allow a stake of
             // 5.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-// A skill: the learnt ones are the gameData.Skill objects themselves, added to saveData.Skill
+// A skill: a template in gameData.Skill, or a learnt copy of one in saveData.Skill
 public class Skill
 {
     public string Name;

@@ -131,6 +131,7 @@ public class InventoryTests : PlayerTest
 
         Me.Level = 45; // 玄铁剑 asks for 刀剑 40; a new character rolls 10 to 30
         Run("call CreateItem 武器");
+        Assert.Contains("限制：刀剑40 \n", Run("click " + Slot("Equips0", "玄铁剑") + "/0"));
         Assert.Contains("不满足装备要求！", Run("click " + Slot("Equips0", "玄铁剑") + "/3"));
         Me.Dao = 40;
         Run("click " + Slot("Equips0", "玄铁剑") + "/3");
@@ -220,7 +221,9 @@ public class InventoryTests : PlayerTest
     public void SkillsAreDescribedAndPutIntoBattleUseUpToTwenty()
     {
         NewGame();
+        int[] needs = Game.gameData.Skill.Find(s => s.Name == "九阴白骨爪").Needuse.ToArray();
         Give("skill", "九阴白骨爪", "吐纳术");
+        Assert.Equal(needs, Game.gameData.Skill.Find(s => s.Name == "九阴白骨爪").Needuse);
         Run("call OpenPanel skill");
         string skill = Slot("Skills0", "九阴白骨爪");
         Assert.Null(Slot("Skills0", "吐纳术"));
