@@ -117,8 +117,8 @@ public partial class GameManager : MonoBehaviour
     /// </summary>
     public void MarketAdd()
     {
-        // Expansion is refused once capacity reaches 999, before the slider is read.
-        if (saveData.Depotnum >= 999)
+        // Expansion is refused once capacity reaches 9999, before the slider is read.
+        if (saveData.Depotnum >= 9999)
         {
             InfoShow("仓库已达最大容量，无法扩容！");
             return;

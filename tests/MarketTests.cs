@@ -112,7 +112,7 @@ public class MarketTests : PlayerTest
         Assert.Contains("这位少侠，你的金钱不足！", Run("set PanelMarket/8/1/0 2", "call MarketAdd"));
         Assert.Contains("扩容成功，仓库容量+1", Run("set PanelMarket/8/1/0 1", "call MarketAdd"));
         Assert.Equal((151, 5000), (Save.Depotnum, Save.Character.Money));
-        Save.Depotnum = 999;
+        Save.Depotnum = 9999;
         Assert.Contains("仓库已达最大容量，无法扩容！", Run("call MarketAdd"));
     }
 
