@@ -521,8 +521,8 @@ public partial class GameManager : MonoBehaviour
     private IEnumerator WatchBook(string a)
     {
         // The letter is a text file named after the item, under path. The loading text stays until
-        // the request finishes.
-        WWW www = new WWW(path + "/" + a + ".txt");
+        // the request finishes. The request is disposed when the coroutine ends.
+        using WWW www = new WWW(path + "/" + a + ".txt");
         // Poll once per frame so the game keeps running while the file loads.
         while (!www.isDone)
         {

@@ -191,7 +191,7 @@ namespace UnityEngine
     }
 
     // Reads the whole file (plain path or file:// URL) at construction.
-    public class WWW
+    public class WWW : IDisposable
     {
         public WWW(string url)
         {
@@ -207,5 +207,8 @@ namespace UnityEngine
 
         public bool isDone { get { return true; } }
         public string text { get; }
+
+        // The file is read whole in the constructor, so there is nothing left to release.
+        public void Dispose() { }
     }
 }
