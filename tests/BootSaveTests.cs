@@ -57,6 +57,11 @@ public class BootSaveTests : PlayerTest
         Run("call SaveShow", "click PanelSave/1/0/一/1", "call LoadDelete");
         Assert.False(File.Exists(file));
         Assert.True(File.Exists(Path.Combine(Saves, "GameSave快速存档.json")));
+
+        File.WriteAllText(Path.Combine(Saves, "GameSave快速存档.json"), "x");
+        Run("call SaveShow", "click PanelSave/1/0/快速存档/1", "call LoadConfim");
+        Assert.Equal((1, 0), (PlayerLoop.Exceptions, PlayerPrefs.GetInt("isload")));
+        Start("MainGame");
     }
 
     [Fact]
