@@ -56,7 +56,7 @@ public partial class GameManager : MonoBehaviour
     /// </summary>
     /// <param name="a"></param>
     /// <returns></returns>
-    string cuname(int a)
+    string ColorUnitName(int a)
     {
         // m_rarity is inserted as a rich-text color name, so it must be a color Unity UI
         // recognizes.
@@ -221,7 +221,7 @@ public partial class GameManager : MonoBehaviour
                 GameObject unitimage = UnityEngine.Object.Instantiate(targetunit, BattleTmp.transform);
                 unitimage.name = "" + i;
                 unitimage.transform.GetChild(0).GetComponent<Image>().sprite = (Sprite)Resources.Load(tmp, typeof(Sprite));
-                unitimage.transform.GetChild(1).GetComponent<Text>().text = cuname(i);
+                unitimage.transform.GetChild(1).GetComponent<Text>().text = ColorUnitName(i);
                 unitimage.transform.GetChild(2).GetComponent<Text>().text = m_units[i].m_level + "级";
                 unitimage.transform.GetChild(3).GetComponent<Slider>().maxValue = (float)(m_units[i].m_hp);
                 unitimage.transform.GetChild(4).GetComponent<Slider>().maxValue = (float)(m_units[i].m_mp);
@@ -724,7 +724,7 @@ public partial class GameManager : MonoBehaviour
             }
             for (int i = 0; i < getbattle.Count; i++)
             {
-                getbattlestr += (" " + ciname(getbattle[i]) + "*1");
+                getbattlestr += (" " + ColorItemName(getbattle[i]) + "*1");
                 AddItem(getbattle[i], 1);
             }
             BattleEnd.transform.GetChild(1).GetComponent<Text>().text = "获得" + getExp + "经验 " + getMoney + "金钱" + getbattlestr;
@@ -902,7 +902,7 @@ public partial class GameManager : MonoBehaviour
     /// <returns></returns>
     IEnumerator WaitTitle()
     {
-        InfoShow(cuname(unitnow) + "开始行动");
+        InfoShow(ColorUnitName(unitnow) + "开始行动");
         // The half-second delay lets the announcement show before PreAction runs. The bars stay
         // paused meanwhile.
         yield return new WaitForSeconds(0.5f);

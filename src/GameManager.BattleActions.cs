@@ -20,7 +20,7 @@ public partial class GameManager : MonoBehaviour
                         if (Random.Range(0f, 1f) < m_units[a].m_buff[i].Layer / 100f)
                         {
                             pretrue = false;
-                            UpdateMessage(cuname(a) + "触发了晕眩状态！");
+                            UpdateMessage(ColorUnitName(a) + "触发了晕眩状态！");
                         }
                     }
                     if (m_units[a].m_buff[i].Name == "confuse")
@@ -28,7 +28,7 @@ public partial class GameManager : MonoBehaviour
                         if (Random.Range(0f, 1f) < m_units[a].m_buff[i].Layer / 100f)
                         {
                             pretrue = false;
-                            UpdateMessage(cuname(a) + "触发了迷惑状态！");
+                            UpdateMessage(ColorUnitName(a) + "触发了迷惑状态！");
                             // A confused unit attacks a random unit. That unit can be itself or an
                             // ally, and it can already be dead.
                             target = new int[] { Random.Range(0, m_units.Count) };
@@ -60,7 +60,7 @@ public partial class GameManager : MonoBehaviour
     {//普攻
         int times = 1;
         CalculateDemage(who, BNAttack(who), times);
-        UpdateMessage(cuname(who) + "进行了<color=white>普通攻击</color>。");
+        UpdateMessage(ColorUnitName(who) + "进行了<color=white>普通攻击</color>。");
         UpdateAction(whatunit[who], "<color=white>普通攻击</color>");
         StartCoroutine(WaitEnd());
     }
@@ -69,7 +69,7 @@ public partial class GameManager : MonoBehaviour
     {
         int tempwho = unitnow;
         m_units[unitnow].Mp += m_units[unitnow].m_mp * 0.05f;
-        InfoShow(cuname(unitnow) + "结束行动");
+        InfoShow(ColorUnitName(unitnow) + "结束行动");
         unitnow = -1;
         yield return new WaitForSeconds(0.5f);
         FinishAction(tempwho);
@@ -410,8 +410,8 @@ public partial class GameManager : MonoBehaviour
                 // amount.
                 m_units[unitnow].Hp += total;
             }
-            UpdateMessage(cuname(unitnow) + "施放了" + csname(a));
-            UpdateAction(whatunit[unitnow], csname(a));
+            UpdateMessage(ColorUnitName(unitnow) + "施放了" + ColorSkillName(a));
+            UpdateAction(whatunit[unitnow], ColorSkillName(a));
             StartCoroutine(WaitEnd());
         }
     }
@@ -524,7 +524,7 @@ public partial class GameManager : MonoBehaviour
         }
         // The message names unitnow rather than who. In enemy turns EnemyAction sets unitnow to
         // who first, so the two match.
-        UpdateMessage(cuname(unitnow) + "使用了" + ciname(a));
+        UpdateMessage(ColorUnitName(unitnow) + "使用了" + ColorItemName(a));
         UpdateAction(whatunit[unitnow], "使用物品");
         StartCoroutine(WaitEnd());
     }

@@ -18,7 +18,7 @@ public partial class GameManager : MonoBehaviour
         // Sprites are loaded from Resources as "Item" plus the item name, so item "X" needs a
         // sprite asset named "ItemX"; a missing asset leaves the Image with a null sprite.
         PanelDescription.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load("Item" + saveData.Item[int.Parse(a.name)].Name, typeof(Sprite)) as Sprite;
-        PanelDescription.transform.GetChild(1).GetComponent<Text>().text = "名字：" + ciname(saveData.Item[int.Parse(a.name)].Name);
+        PanelDescription.transform.GetChild(1).GetComponent<Text>().text = "名字：" + ColorItemName(saveData.Item[int.Parse(a.name)].Name);
         PanelDescription.transform.GetChild(2).GetComponent<Text>().text = "种类：" + saveData.Item[int.Parse(a.name)].Kind;
         PanelDescription.transform.GetChild(3).GetComponent<Text>().text = "效果：" + saveData.Item[int.Parse(a.name)].Effect;
         PanelDescription.transform.GetChild(4).GetComponent<Text>().text = "购买价格：" + saveData.Item[int.Parse(a.name)].Buyprice;
@@ -33,9 +33,9 @@ public partial class GameManager : MonoBehaviour
     {
         PanelCompare.SetActive(true);
         PanelCompare.transform.GetChild(1).GetComponent<Image>().sprite = Resources.Load("Equip" + saveData.Equip[int.Parse(a.name)].Name, typeof(Sprite)) as Sprite;
-        // The object's name indexes saveData.Equip, and cename takes that same index, so the
+        // The object's name indexes saveData.Equip, and ColorEquipName takes that same index, so the
         // rarity colour comes from the save entry rather than from gameData.
-        PanelCompare.transform.GetChild(2).GetComponent<Text>().text = "" + cename(int.Parse(a.name)) + "\n\n种类：" + saveData.Equip[int.Parse(a.name)].Kind + "\n\n效果：" + saveData.Equip[int.Parse(a.name)].Effect + "\n\n等级：" + saveData.Equip[int.Parse(a.name)].Level + "\n\n售卖价格：" + saveData.Equip[int.Parse(a.name)].Sellprice;
+        PanelCompare.transform.GetChild(2).GetComponent<Text>().text = "" + ColorEquipName(int.Parse(a.name)) + "\n\n种类：" + saveData.Equip[int.Parse(a.name)].Kind + "\n\n效果：" + saveData.Equip[int.Parse(a.name)].Effect + "\n\n等级：" + saveData.Equip[int.Parse(a.name)].Level + "\n\n售卖价格：" + saveData.Equip[int.Parse(a.name)].Sellprice;
         // An empty Limit list prints "无"; a non-empty one prints the label and each limit as a
         // name and a number followed by a space, for example "限制：刀剑40 ".
         if (saveData.Equip[int.Parse(a.name)].Limit.Count == 0)
@@ -75,7 +75,7 @@ public partial class GameManager : MonoBehaviour
         {
             PanelCompare.transform.GetChild(3).gameObject.SetActive(true);
             PanelCompare.transform.GetChild(3).GetComponent<Image>().sprite = Resources.Load("Equip" + saveData.Equip[id].Name, typeof(Sprite)) as Sprite;
-            PanelCompare.transform.GetChild(4).GetComponent<Text>().text = "" + cename(id) + "\n\n种类：" + saveData.Equip[id].Kind + "\n\n效果：" + saveData.Equip[id].Effect + "\n\n等级：" + saveData.Equip[id].Level + "\n\n售卖价格：" + saveData.Equip[id].Sellprice;
+            PanelCompare.transform.GetChild(4).GetComponent<Text>().text = "" + ColorEquipName(id) + "\n\n种类：" + saveData.Equip[id].Kind + "\n\n效果：" + saveData.Equip[id].Effect + "\n\n等级：" + saveData.Equip[id].Level + "\n\n售卖价格：" + saveData.Equip[id].Sellprice;
             if (saveData.Equip[id].Limit.Count == 0)
             {
                 PanelCompare.transform.GetChild(4).GetComponent<Text>().text += "\n\n限制：无";
@@ -100,7 +100,7 @@ public partial class GameManager : MonoBehaviour
     {
         PanelBookDescription.SetActive(true);
         PanelBookDescription.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load("Book" + saveData.Book[int.Parse(a.name)].Name, typeof(Sprite)) as Sprite;
-        PanelBookDescription.transform.GetChild(1).GetComponent<Text>().text = "名字：" + cbname(saveData.Book[int.Parse(a.name)].Name);
+        PanelBookDescription.transform.GetChild(1).GetComponent<Text>().text = "名字：" + ColorBookName(saveData.Book[int.Parse(a.name)].Name);
         // Use holds one cost per level, so its length is the top level; for example, Level 2 with
         // 5 costs shows "2/5".
         PanelBookDescription.transform.GetChild(2).GetComponent<Text>().text = "等级：" + saveData.Book[int.Parse(a.name)].Level + "/" + saveData.Book[int.Parse(a.name)].Use.Length;
@@ -196,7 +196,7 @@ public partial class GameManager : MonoBehaviour
     {
         PanelSkillDescription.SetActive(true);
         PanelSkillDescription.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load("Skill" + saveData.Skill[int.Parse(a.name)].Name, typeof(Sprite)) as Sprite;
-        PanelSkillDescription.transform.GetChild(1).GetComponent<Text>().text = "名字：" + csname(saveData.Skill[int.Parse(a.name)].Name);
+        PanelSkillDescription.transform.GetChild(1).GetComponent<Text>().text = "名字：" + ColorSkillName(saveData.Skill[int.Parse(a.name)].Name);
         PanelSkillDescription.transform.GetChild(2).GetComponent<Text>().text = "种类：" + saveData.Skill[int.Parse(a.name)].Kind;
         string str= string.Empty;
         bool check = false;
@@ -510,30 +510,26 @@ public partial class GameManager : MonoBehaviour
     /// Wraps the name in a rich-text colour tag taken from the gameData Rarity. If the name is
     /// unknown, the lookup returns -1 and indexing with it throws.
     /// </summary>
-    string ciname(string a)
+    string ColorItemName(string a)
     {
-        string str = "<color=" + gameData.Item[WhatItem(a)].Rarity + ">" + a + "</color>";
-        return str;
+        return "<color=" + gameData.Item[WhatItem(a)].Rarity + ">" + a + "</color>";
     }
 
     /// <summary>
     /// Unlike the other three, this takes a saveData.Equip index and reads the name and rarity from
     /// the save entry.
     /// </summary>
-    string cename(int a)
+    string ColorEquipName(int a)
     {
-        string str = "<color=" + saveData.Equip[a].Rarity + ">" + saveData.Equip[a].Name + "</color>";
-        return str;
+        return "<color=" + saveData.Equip[a].Rarity + ">" + saveData.Equip[a].Name + "</color>";
     }
-    string cbname(string a)
+    string ColorBookName(string a)
     {
-        string str = "<color=" + gameData.Book[WhatBook(a)].Rarity + ">" + a + "</color>";
-        return str;
+        return "<color=" + gameData.Book[WhatBook(a)].Rarity + ">" + a + "</color>";
     }
-    string csname(string a)
+    string ColorSkillName(string a)
     {
-        string str = "<color=" + gameData.Skill[WhatSkill(a)].Rarity + ">" + a + "</color>";
-        return str;
+        return "<color=" + gameData.Skill[WhatSkill(a)].Rarity + ">" + a + "</color>";
     }
 
     /// <summary>

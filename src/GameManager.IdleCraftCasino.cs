@@ -112,7 +112,7 @@ public partial class GameManager : MonoBehaviour
         {
             if (gameData.Item[i].Name.Contains("挂机卡"))
             {
-                a += " " + ciname(gameData.Item[i].Name);
+                a += " " + ColorItemName(gameData.Item[i].Name);
             }
         }
         PanelGuaji.transform.GetChild(6).GetChild(1).GetComponent<Text>().text = "可获得的挂机卡：" + a;
@@ -156,7 +156,7 @@ public partial class GameManager : MonoBehaviour
         }
         else
         {
-            InfoShow("你没有" + ciname("挂机加速卡"));
+            InfoShow("你没有" + ColorItemName("挂机加速卡"));
         }
     }
     private void GuajiComplete(GameObject a)//挂机立即完成
@@ -170,7 +170,7 @@ public partial class GameManager : MonoBehaviour
         }
         else
         {
-            InfoShow("你没有" + ciname("挂机完成卡"));
+            InfoShow("你没有" + ColorItemName("挂机完成卡"));
         }
     }
     private void GuajiStart()
@@ -191,7 +191,7 @@ public partial class GameManager : MonoBehaviour
                 // The row is named after the item so that GuajiConfim can look up the card by
                 // g.name.
                 gg.name = saveData.Item[j].Name;
-                gg.transform.GetChild(0).GetComponent<Text>().text = ciname(saveData.Item[j].Name) + "：" + saveData.Item[j].Num;
+                gg.transform.GetChild(0).GetComponent<Text>().text = ColorItemName(saveData.Item[j].Name) + "：" + saveData.Item[j].Num;
                 gg.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => { GuajiConfim(gg); });
             }
         }
@@ -308,7 +308,7 @@ public partial class GameManager : MonoBehaviour
                 break;
                 #endregion
         }
-        MakeUse1.text = "消耗材料：" + ciname(tmp) + "*" + num;
+        MakeUse1.text = "消耗材料：" + ColorItemName(tmp) + "*" + num;
         // makelevel and makekind are shared with the weapon panel. Whichever Change method ran
         // last decides what the Confim methods consume, so each Open method calls its Change
         // first.
@@ -385,7 +385,7 @@ public partial class GameManager : MonoBehaviour
                 break;
                 #endregion
         }
-        MakeUse.text = "消耗材料：" + ciname(tmp) + "*" + num;
+        MakeUse.text = "消耗材料：" + ColorItemName(tmp) + "*" + num;
         makelevel = num;
         makekind = tmp;
     }

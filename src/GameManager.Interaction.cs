@@ -304,7 +304,7 @@ public partial class GameManager : MonoBehaviour
                     }
                     item.name = string.Empty + index;
                     item.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = Resources.Load("Skill" + this.saveData.Skill[this.saveData.Character.Skill[i]].Name, typeof(Sprite)) as Sprite;
-                    item.transform.GetChild(1).GetComponent<Text>().text = csname(this.saveData.Skill[this.saveData.Character.Skill[i]].Name);
+                    item.transform.GetChild(1).GetComponent<Text>().text = ColorSkillName(this.saveData.Skill[this.saveData.Character.Skill[i]].Name);
                     item.transform.GetChild(2).GetComponent<Text>().text = string.Empty;
                     //添加弹出框
                     item.gameObject.GetComponent<Button>().onClick.AddListener(() => { ShowBox(item.gameObject); });
@@ -325,7 +325,7 @@ public partial class GameManager : MonoBehaviour
                         // the name means depends on which panel built it.
                         item.name = string.Empty + i;
                         item.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = Resources.Load("Item" + this.saveData.Item[i].Name, typeof(Sprite)) as Sprite;
-                        item.transform.GetChild(1).GetComponent<Text>().text = ciname(this.saveData.Item[i].Name);
+                        item.transform.GetChild(1).GetComponent<Text>().text = ColorItemName(this.saveData.Item[i].Name);
                         item.transform.GetChild(2).GetComponent<Text>().text = string.Empty + this.saveData.Item[i].Num;
                         //添加弹出框
                         item.gameObject.GetComponent<Button>().onClick.AddListener(() => { ShowBox(item.gameObject); });
@@ -373,7 +373,7 @@ public partial class GameManager : MonoBehaviour
                         GameObject item = (GameObject)Instantiate(itemgrid, this.PanelUis.transform.GetChild(3).GetChild(1).GetChild(0));
                         item.name = string.Empty + WhatItem(this.saveData.Item[i].Name);
                         item.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = Resources.Load("Item" + this.saveData.Item[i].Name, typeof(Sprite)) as Sprite;
-                        item.transform.GetChild(1).GetComponent<Text>().text = ciname(this.saveData.Item[i].Name);
+                        item.transform.GetChild(1).GetComponent<Text>().text = ColorItemName(this.saveData.Item[i].Name);
                         item.transform.GetChild(2).GetComponent<Text>().text = string.Empty + this.saveData.Item[i].Num;
                         //添加弹出框
                         item.gameObject.GetComponent<Button>().onClick.AddListener(() => { ShowBox(item.gameObject); });
@@ -393,7 +393,7 @@ public partial class GameManager : MonoBehaviour
                     GameObject item = (GameObject)Instantiate(itemgrid, this.PanelUis.transform.GetChild(3).GetChild(1).GetChild(0));
                     item.name = string.Empty + WhatItem(this.saveData.Npc[this.npcname].Item[i].Name);
                     item.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = Resources.Load("Item" + this.saveData.Npc[this.npcname].Item[i].Name, typeof(Sprite)) as Sprite;
-                    item.transform.GetChild(1).GetComponent<Text>().text = ciname(this.saveData.Npc[this.npcname].Item[i].Name);
+                    item.transform.GetChild(1).GetComponent<Text>().text = ColorItemName(this.saveData.Npc[this.npcname].Item[i].Name);
                     item.transform.GetChild(2).GetComponent<Text>().text = string.Empty + this.saveData.Npc[this.npcname].Item[i].Num;
                     //添加弹出框
                     item.gameObject.GetComponent<Button>().onClick.AddListener(() => { ShowBox(item.gameObject); });
@@ -498,7 +498,7 @@ public partial class GameManager : MonoBehaviour
         // or the list lookup throws. That holds for grids built by the trade, gift and steal
         // branches.
         this.PanelDescription.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load("Item" + this.gameData.Item[int.Parse(gameObject.name)].Name, typeof(Sprite)) as Sprite;
-        this.PanelDescription.transform.GetChild(1).GetComponent<Text>().text = "名字：" + ciname(this.gameData.Item[int.Parse(gameObject.name)].Name);
+        this.PanelDescription.transform.GetChild(1).GetComponent<Text>().text = "名字：" + ColorItemName(this.gameData.Item[int.Parse(gameObject.name)].Name);
         this.PanelDescription.transform.GetChild(2).GetComponent<Text>().text = "种类：" + this.gameData.Item[int.Parse(gameObject.name)].Kind;
         this.PanelDescription.transform.GetChild(3).GetComponent<Text>().text = "效果：" + this.gameData.Item[int.Parse(gameObject.name)].Effect;
         this.PanelDescription.transform.GetChild(4).GetComponent<Text>().text = "购买价格：" + this.gameData.Item[int.Parse(gameObject.name)].Buyprice;

@@ -160,37 +160,37 @@ public partial class GameManager : MonoBehaviour
                     {
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(0).GetComponent<Image>().enabled = true;
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(0).GetComponent<Image>().sprite = Resources.Load("Equip" + saveData.Equip[saveData.Character.Equip[i]].Name, typeof(Sprite)) as Sprite;
-                        Tmp.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(0).GetComponent<Text>().text = "武器：" + cename(saveData.Character.Equip[i]);
+                        Tmp.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(0).GetComponent<Text>().text = "武器：" + ColorEquipName(saveData.Character.Equip[i]);
                     }
                     if (saveData.Equip[saveData.Character.Equip[i]].Kind == "头")
                     {
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(1).GetComponent<Image>().enabled = true;
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(1).GetComponent<Image>().sprite = Resources.Load("Equip" + saveData.Equip[saveData.Character.Equip[i]].Name, typeof(Sprite)) as Sprite;
-                        Tmp.transform.GetChild(1).GetChild(0).GetChild(1).GetChild(0).GetComponent<Text>().text = "头：" + cename(saveData.Character.Equip[i]);
+                        Tmp.transform.GetChild(1).GetChild(0).GetChild(1).GetChild(0).GetComponent<Text>().text = "头：" + ColorEquipName(saveData.Character.Equip[i]);
                     }
                     if (saveData.Equip[saveData.Character.Equip[i]].Kind == "身")
                     {
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(2).GetComponent<Image>().enabled = true;
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(2).GetComponent<Image>().sprite = Resources.Load("Equip" + saveData.Equip[saveData.Character.Equip[i]].Name, typeof(Sprite)) as Sprite;
-                        Tmp.transform.GetChild(1).GetChild(0).GetChild(2).GetChild(0).GetComponent<Text>().text = "身：" + cename(saveData.Character.Equip[i]);
+                        Tmp.transform.GetChild(1).GetChild(0).GetChild(2).GetChild(0).GetComponent<Text>().text = "身：" + ColorEquipName(saveData.Character.Equip[i]);
                     }
                     if (saveData.Equip[saveData.Character.Equip[i]].Kind == "手")
                     {
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(3).GetComponent<Image>().enabled = true;
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(3).GetComponent<Image>().sprite = Resources.Load("Equip" + saveData.Equip[saveData.Character.Equip[i]].Name, typeof(Sprite)) as Sprite;
-                        Tmp.transform.GetChild(1).GetChild(0).GetChild(3).GetChild(0).GetComponent<Text>().text = "手：" + cename(saveData.Character.Equip[i]);
+                        Tmp.transform.GetChild(1).GetChild(0).GetChild(3).GetChild(0).GetComponent<Text>().text = "手：" + ColorEquipName(saveData.Character.Equip[i]);
                     }
                     if (saveData.Equip[saveData.Character.Equip[i]].Kind == "腿")
                     {
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(4).GetComponent<Image>().enabled = true;
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(4).GetComponent<Image>().sprite = Resources.Load("Equip" + saveData.Equip[saveData.Character.Equip[i]].Name, typeof(Sprite)) as Sprite;
-                        Tmp.transform.GetChild(1).GetChild(0).GetChild(4).GetChild(0).GetComponent<Text>().text = "腿：" + cename(saveData.Character.Equip[i]);
+                        Tmp.transform.GetChild(1).GetChild(0).GetChild(4).GetChild(0).GetComponent<Text>().text = "腿：" + ColorEquipName(saveData.Character.Equip[i]);
                     }
                     if (saveData.Equip[saveData.Character.Equip[i]].Kind == "脚")
                     {
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(5).GetComponent<Image>().enabled = true;
                         Tmp.transform.GetChild(1).GetChild(0).GetChild(5).GetComponent<Image>().sprite = Resources.Load("Equip" + saveData.Equip[saveData.Character.Equip[i]].Name, typeof(Sprite)) as Sprite;
-                        Tmp.transform.GetChild(1).GetChild(0).GetChild(5).GetChild(0).GetComponent<Text>().text = "脚：" + cename(saveData.Character.Equip[i]);
+                        Tmp.transform.GetChild(1).GetChild(0).GetChild(5).GetChild(0).GetComponent<Text>().text = "脚：" + ColorEquipName(saveData.Character.Equip[i]);
                     }
                 }
                 // State i is written to child 1+i, so the panel needs at least State.Count+1
@@ -227,7 +227,7 @@ public partial class GameManager : MonoBehaviour
                         {
                             this.ItemDescription(button.gameObject);
                         });
-                        button.transform.GetChild(1).GetComponent<Text>().text = ciname(saveData.Item[i].Name);
+                        button.transform.GetChild(1).GetComponent<Text>().text = ColorItemName(saveData.Item[i].Name);
                         button.transform.GetChild(2).GetComponent<Text>().text = string.Empty + saveData.Item[i].Num;
                         button.transform.GetChild(3).GetComponent<Button>().onClick.AddListener(() =>
                         {
@@ -257,7 +257,7 @@ public partial class GameManager : MonoBehaviour
                         {
                             this.EquipDescription(button.gameObject);
                         });
-                        button.transform.GetChild(1).GetComponent<Text>().text = cename(i);
+                        button.transform.GetChild(1).GetComponent<Text>().text = ColorEquipName(i);
                         // An equipped item hides its sell button and turns the action button into
                         // unequip. The sell listener is still attached while hidden.
                         bool hasarmy = false;
@@ -307,7 +307,7 @@ public partial class GameManager : MonoBehaviour
                 {
                     this.BookDescription(button.gameObject);
                 });
-                button.transform.GetChild(1).GetComponent<Text>().text = cbname(saveData.Book[i].Name);
+                button.transform.GetChild(1).GetComponent<Text>().text = ColorBookName(saveData.Book[i].Name);
                 // Use[n] is the cost of going from level n to n+1, and Level equal to Use.Length
                 // means maximum level. Example: with Use length 3 and Level 1, the text shows
                 // "等级：1/3" with cost Use[1]. Level must not be negative.
@@ -339,7 +339,7 @@ public partial class GameManager : MonoBehaviour
                         {
                             this.SkillDescription(button.gameObject);
                         });
-                        button.transform.GetChild(1).GetComponent<Text>().text = csname(saveData.Skill[i].Name);
+                        button.transform.GetChild(1).GetComponent<Text>().text = ColorSkillName(saveData.Skill[i].Name);
                         // Needuse.Length serves as the maximum skill level.
                         button.transform.GetChild(2).GetComponent<Text>().text = "等级：" + saveData.Skill[i].Level + "/"+saveData.Skill[i].Needuse.Length;
                         // Same rule as for equipment: a skill listed in Character.Skill gets

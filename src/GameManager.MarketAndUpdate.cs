@@ -317,12 +317,12 @@ public partial class GameManager : MonoBehaviour
 
                     if (extraherb)
                     {
-                        InfoShow("采药成功！获得" + ciname("货物"));
+                        InfoShow("采药成功！获得" + ColorItemName("货物"));
                         AddItem("货物", 1);
                     }
                     else
                     {
-                        InfoShow("采药成功！获得" + ciname(herbs[rd]));
+                        InfoShow("采药成功！获得" + ColorItemName(herbs[rd]));
                         AddItem(herbs[rd], 1);
                     }
 

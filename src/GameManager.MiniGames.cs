@@ -317,12 +317,12 @@ public partial class GameManager : MonoBehaviour
             }
             else if (tmp1 < 17)
             {
-                s = "你钓上了一截" + ciname("木头");
+                s = "你钓上了一截" + ColorItemName("木头");
                 AddItem("木头",1);
             }
             else if (tmp1 < 19)
             {
-                s = "你钓上了一个" + ciname("瘪瘪的包裹");
+                s = "你钓上了一个" + ColorItemName("瘪瘪的包裹");
                 AddItem("瘪瘪的包裹",1);
             }
             else if (tmp1 == 19)
@@ -331,13 +331,13 @@ public partial class GameManager : MonoBehaviour
             }
             else
             {
-                s = "你钓上了一个" + ciname("鼓鼓的包裹");
+                s = "你钓上了一个" + ColorItemName("鼓鼓的包裹");
                 AddItem("鼓鼓的包裹", 1);
             }
         }
         else
         {
-            s = "你钓到了" + ciname(fishs[fishkind]);
+            s = "你钓到了" + ColorItemName(fishs[fishkind]);
             AddItem(fishs[fishkind], 1);
         }
         Text text = PanelFishing.transform.GetChild(1).GetChild(1).GetChild(0).GetComponent<Text>();

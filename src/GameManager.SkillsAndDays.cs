@@ -546,7 +546,7 @@ public partial class GameManager : MonoBehaviour
             }
             int num = n[Random.Range(0, n.Count)];
             saveData.Npc[num].Item.Add(new BattleItem(gameData.Item[q].Name, n1));
-            InfoShow("听说" + saveData.Npc[num].Name + "获得了" + n1 + "个" + ciname(gameData.Item[q].Name));
+            InfoShow("听说" + saveData.Npc[num].Name + "获得了" + n1 + "个" + ColorItemName(gameData.Item[q].Name));
             saveData.Newsnum--;
         }
     }
