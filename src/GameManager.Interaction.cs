@@ -7,7 +7,7 @@ public partial class GameManager : MonoBehaviour
     /* 显示npc对话
      * 在panel中显示npc全部信息
      */
-    private void NpcDescription(GameObject gameObject)
+    private void NpcDescription(GameObject place)
     {
         //使显示
         this.PanelNpcDescription.SetActive(true);
@@ -17,7 +17,7 @@ public partial class GameManager : MonoBehaviour
         // matches, index stays 0 and the first NPC is shown.
         for (int i = 0; i < this.saveData.Npc.Count; i++)
         {
-            if (this.saveData.Npc[i].Name == this.gameData.Map[WhatMap(gameObject.name)].Name)
+            if (this.saveData.Npc[i].Name == this.gameData.Map[WhatMap(place.name)].Name)
             {
                 index = i;
             }
@@ -85,7 +85,7 @@ public partial class GameManager : MonoBehaviour
     /* 显示npc交互
      * 打开交互面板并记录交互npc下标
      */
-    private void NpcInterect(GameObject gameObject)
+    private void NpcInterect(GameObject place)
     {
         //使显示
         this.PanelInterect.SetActive(true);
@@ -95,14 +95,13 @@ public partial class GameManager : MonoBehaviour
         // first NPC is used.
         for (int i = 0; i < this.saveData.Npc.Count; i++)
         {
-            if (this.saveData.Npc[i].Name == this.gameData.Map[WhatMap(gameObject.name)].Name)
+            if (this.saveData.Npc[i].Name == this.gameData.Map[WhatMap(place.name)].Name)
             {
                 index = i;
             }
         }
-        // This stores the index into saveData.Npc, not a name. The trade checks and the steal
-        // panel index the list with it.
-        this.npcname = index;
+        // The trade checks and the steal panel index saveData.Npc with it.
+        this.npcindex = index;
     }
 
     //展示消息
@@ -129,18 +128,18 @@ public partial class GameManager : MonoBehaviour
         if (str == "trade")
         {
             //好感度不足
-            if (this.saveData.Npc[this.npcname].Feeling < -40)
+            if (this.saveData.Npc[this.npcindex].Feeling < -40)
             {
                 InfoShow("好感度过低，不能交易！");
             }
             //商人 kind
-            else if (this.saveData.Npc[this.npcname].Kind == "商人")
+            else if (this.saveData.Npc[this.npcindex].Kind == "商人")
             {
                 // The list is rebuilt on every call. A merchant whose name is not listed below
                 // gets an empty list, and the shop panel opens with no goods.
                 this.trades = new List<string>();
                 //根据npc名字确定商品
-                switch (this.saveData.Npc[this.npcname].Name)
+                switch (this.saveData.Npc[this.npcindex].Name)
                 {
                     case ("赤脚医生"):
                         this.trades.Add("小还丹");
@@ -387,14 +386,14 @@ public partial class GameManager : MonoBehaviour
                 this.PanelUis.transform.GetChild(3).GetChild(0).GetChild(0).GetChild(0).GetComponent<Text>().text = "物品";
                 // This lists the NPC's Item list as it is, which is the same list NpcDescription
                 // shows as stealable.
-                for (int i = 0; i < this.saveData.Npc[this.npcname].Item.Count; i++)
+                for (int i = 0; i < this.saveData.Npc[this.npcindex].Item.Count; i++)
                 {
                     GameObject itemgrid = Resources.Load("ItemGrid", typeof(GameObject)) as GameObject;
                     GameObject item = (GameObject)Instantiate(itemgrid, this.PanelUis.transform.GetChild(3).GetChild(1).GetChild(0));
-                    item.name = string.Empty + WhatItem(this.saveData.Npc[this.npcname].Item[i].Name);
-                    item.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = Resources.Load("Item" + this.saveData.Npc[this.npcname].Item[i].Name, typeof(Sprite)) as Sprite;
-                    item.transform.GetChild(1).GetComponent<Text>().text = ColorItemName(this.saveData.Npc[this.npcname].Item[i].Name);
-                    item.transform.GetChild(2).GetComponent<Text>().text = string.Empty + this.saveData.Npc[this.npcname].Item[i].Num;
+                    item.name = string.Empty + WhatItem(this.saveData.Npc[this.npcindex].Item[i].Name);
+                    item.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = Resources.Load("Item" + this.saveData.Npc[this.npcindex].Item[i].Name, typeof(Sprite)) as Sprite;
+                    item.transform.GetChild(1).GetComponent<Text>().text = ColorItemName(this.saveData.Npc[this.npcindex].Item[i].Name);
+                    item.transform.GetChild(2).GetComponent<Text>().text = string.Empty + this.saveData.Npc[this.npcindex].Item[i].Num;
                     //添加弹出框
                     item.gameObject.GetComponent<Button>().onClick.AddListener(() => { ShowBox(item.gameObject); });
                 }
@@ -404,7 +403,7 @@ public partial class GameManager : MonoBehaviour
 
     //显示弹出框
     //根据鼠标位置确定显示位置
-    private void ShowBox(GameObject gameObject)
+    private void ShowBox(GameObject grid)
     {
         Vector3 boxposition = new Vector3();
         //数据
@@ -423,11 +422,11 @@ public partial class GameManager : MonoBehaviour
             b = 160;
         }
         //数据更改
-        if (gameObject.transform.position.x <= Screen.width / 2)
+        if (grid.transform.position.x <= Screen.width / 2)
         {
             boxposition = new Vector3(Input.mousePosition.x + a, Input.mousePosition.y - b, Input.mousePosition.z);
         }
-        else if (gameObject.transform.position.x > Screen.width / 2)
+        else if (grid.transform.position.x > Screen.width / 2)
         {
             boxposition = new Vector3(Input.mousePosition.x - a, Input.mousePosition.y - b, Input.mousePosition.z);
         }
@@ -444,17 +443,17 @@ public partial class GameManager : MonoBehaviour
         if (this.interectname == "battleskill")
         {
             //添加监听
-            btnchakan.gameObject.GetComponent<Button>().onClick.AddListener(() => { SkillDescription(gameObject.gameObject); });
+            btnchakan.gameObject.GetComponent<Button>().onClick.AddListener(() => { SkillDescription(grid); });
         }
         else if (this.interectname == "battleitem")
         {
             //添加监听
-            btnchakan.gameObject.GetComponent<Button>().onClick.AddListener(() => { ItemDescription(gameObject.gameObject); });
+            btnchakan.gameObject.GetComponent<Button>().onClick.AddListener(() => { ItemDescription(grid); });
         }
         else
         {
             //添加监听
-            btnchakan.gameObject.GetComponent<Button>().onClick.AddListener(() => { InterectDescription(gameObject.gameObject); });
+            btnchakan.gameObject.GetComponent<Button>().onClick.AddListener(() => { InterectDescription(grid); });
         }
         // This second button is made from the same prefab. If interectname matches none of the
         // branches below, it keeps the prefab label and gets no listener.
@@ -463,46 +462,46 @@ public partial class GameManager : MonoBehaviour
         {
             BtnTrade.transform.GetChild(0).GetComponent<Text>().text = "施放";
             //添加监听
-            BtnTrade.gameObject.GetComponent<Button>().onClick.AddListener(() => { BattleUseSkill(gameObject.gameObject); });
+            BtnTrade.gameObject.GetComponent<Button>().onClick.AddListener(() => { BattleUseSkill(grid); });
         }
         else if (this.interectname == "battleitem")
         {
             BtnTrade.transform.GetChild(0).GetComponent<Text>().text = "使用";
             //添加监听
-            BtnTrade.gameObject.GetComponent<Button>().onClick.AddListener(() => { BattleUseItem(gameObject.gameObject); });
+            BtnTrade.gameObject.GetComponent<Button>().onClick.AddListener(() => { BattleUseItem(grid); });
         }
         else if (this.interectname == "trade")
         {
             BtnTrade.transform.GetChild(0).GetComponent<Text>().text = "购买";
             //添加监听
-            BtnTrade.gameObject.GetComponent<Button>().onClick.AddListener(() => { TradeAction(gameObject.gameObject); });
+            BtnTrade.gameObject.GetComponent<Button>().onClick.AddListener(() => { TradeAction(grid); });
         }
         else if (this.interectname == "gift")
         {
             BtnTrade.transform.GetChild(0).GetComponent<Text>().text = "赠送";
-            BtnTrade.gameObject.GetComponent<Button>().onClick.AddListener(() => { GiftAction(gameObject.gameObject); });
+            BtnTrade.gameObject.GetComponent<Button>().onClick.AddListener(() => { GiftAction(grid); });
         }
         else if (this.interectname == "steal")
         {
             BtnTrade.transform.GetChild(0).GetComponent<Text>().text = "暗取";
-            BtnTrade.gameObject.GetComponent<Button>().onClick.AddListener(() => { StealAction(gameObject.gameObject); });
+            BtnTrade.gameObject.GetComponent<Button>().onClick.AddListener(() => { StealAction(grid); });
         }
     }
     /*显示交互物品的描述
     */
-    private void InterectDescription(GameObject gameObject)
+    private void InterectDescription(GameObject grid)
     {
         this.Box.SetActive(false);
         this.PanelDescription.SetActive(true);
         // The grid name must parse as an integer and be a valid gameData.Item index, or int.Parse
         // or the list lookup throws. That holds for grids built by the trade, gift and steal
         // branches.
-        this.PanelDescription.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load("Item" + this.gameData.Item[int.Parse(gameObject.name)].Name, typeof(Sprite)) as Sprite;
-        this.PanelDescription.transform.GetChild(1).GetComponent<Text>().text = "名字：" + ColorItemName(this.gameData.Item[int.Parse(gameObject.name)].Name);
-        this.PanelDescription.transform.GetChild(2).GetComponent<Text>().text = "种类：" + this.gameData.Item[int.Parse(gameObject.name)].Kind;
-        this.PanelDescription.transform.GetChild(3).GetComponent<Text>().text = "效果：" + this.gameData.Item[int.Parse(gameObject.name)].Effect;
-        this.PanelDescription.transform.GetChild(4).GetComponent<Text>().text = "购买价格：" + this.gameData.Item[int.Parse(gameObject.name)].Buyprice;
-        this.PanelDescription.transform.GetChild(5).GetComponent<Text>().text = "出售价格：" + this.gameData.Item[int.Parse(gameObject.name)].Sellprice;
+        this.PanelDescription.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load("Item" + this.gameData.Item[int.Parse(grid.name)].Name, typeof(Sprite)) as Sprite;
+        this.PanelDescription.transform.GetChild(1).GetComponent<Text>().text = "名字：" + ColorItemName(this.gameData.Item[int.Parse(grid.name)].Name);
+        this.PanelDescription.transform.GetChild(2).GetComponent<Text>().text = "种类：" + this.gameData.Item[int.Parse(grid.name)].Kind;
+        this.PanelDescription.transform.GetChild(3).GetComponent<Text>().text = "效果：" + this.gameData.Item[int.Parse(grid.name)].Effect;
+        this.PanelDescription.transform.GetChild(4).GetComponent<Text>().text = "购买价格：" + this.gameData.Item[int.Parse(grid.name)].Buyprice;
+        this.PanelDescription.transform.GetChild(5).GetComponent<Text>().text = "出售价格：" + this.gameData.Item[int.Parse(grid.name)].Sellprice;
     }
 
     /*显示交易价格
@@ -510,12 +509,12 @@ public partial class GameManager : MonoBehaviour
      *数量最大值限制50
      *根据自定义数量计算总价
      */
-    private void TradeAction(GameObject gameObject)
+    private void TradeAction(GameObject grid)
     {
         this.Box.SetActive(false);
         this.PanelInterect.transform.GetChild(4).gameObject.SetActive(true);
         //赋值当前交易商品
-        this.tradeindex = int.Parse(gameObject.name);
+        this.tradeindex = int.Parse(grid.name);
         //数据初始化
         this.tradenum.text = "数量：0";
         // The quantity runs from 0 to 50 and starts at 0. TradeConfim refuses a quantity of 0.

@@ -260,7 +260,7 @@ public partial class GameManager : MonoBehaviour
                         button.transform.GetChild(1).GetComponent<Text>().text = ColorEquipName(i);
                         // An equipped item hides its sell button and turns the action button into
                         // unequip. The sell listener is still attached while hidden.
-                        bool hasarmy = false;
+                        bool isequipped = false;
                         button.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() =>
                         {
                             this.EquipSell(button.gameObject);
@@ -277,10 +277,10 @@ public partial class GameManager : MonoBehaviour
                                 {
                                     this.EquipUnUse(button.gameObject);
                                 });
-                                hasarmy = true;
+                                isequipped = true;
                             }
                         }
-                        if (!hasarmy)
+                        if (!isequipped)
                         {
                             button.transform.GetChild(3).GetChild(0).GetComponent<Text>().text = "装备";
                             // The sell button is activated explicitly so the result does not

@@ -14,7 +14,7 @@ public partial class GameManager : MonoBehaviour
         AddGood(-1);
         float r= Random.Range(0f, 1f);
         string _name = string.Empty;
-        bool _ean = true;
+        bool _isnew = true;
         if (r > 0.75f)
         {
             // The four book bands have widths 0.025, 0.075, 0.07 and 0.08. That is 2.5%, 7.5%, 7%
@@ -41,10 +41,10 @@ public partial class GameManager : MonoBehaviour
             {
                 if(saveData.StealBooks[i]== _name)
                 {
-                    _ean = false;
+                    _isnew = false;
                 }
             }
-            if (_ean)
+            if (_isnew)
             {
                 Flowchart.BroadcastFungusMessage("顺书" + _name);
                 saveData.StealBooks.Add(_name);
@@ -122,22 +122,22 @@ public partial class GameManager : MonoBehaviour
     /// </summary>
     public void DuiHuanBook(string book)
     {
-        int _money=0;
+        int _fame=0;
         switch (book)
         {
             case "强身健体术":
-                _money = 30;
+                _fame = 30;
                 break;
             case "饮血魔功":
-                _money = 150;
+                _fame = 150;
                 break;
             case "离合参商":
-                _money = 200;
+                _fame = 200;
                 break;
         }
-        if (saveData.Character.Fame >= _money)
+        if (saveData.Character.Fame >= _fame)
         {
-            saveData.Character.Fame -= _money;
+            saveData.Character.Fame -= _fame;
             AddBook(book);
         }
         else
@@ -150,46 +150,46 @@ public partial class GameManager : MonoBehaviour
     /// </summary>
     public void DuiHuanSkill(string skill)
     {
-        int _money = 0;
+        int _fame = 0;
         switch (skill)
         {
             case "五罗轻烟掌":
-                _money = 60;
+                _fame = 60;
                 break;
             case "八卦游龙掌":
-                _money = 70;
+                _fame = 70;
                 break;
             case "白虹掌力":
-                _money = 80;
+                _fame = 80;
                 break;
             case "大慈大悲千叶手":
-                _money = 150;
+                _fame = 150;
                 break;
             case "玄冥神掌":
-                _money = 200;
+                _fame = 200;
                 break;
             case "逍遥游掌法":
-                _money = 200;
+                _fame = 200;
                 break;
             case "黯然销魂掌":
-                _money = 500;
+                _fame = 500;
                 break;
             case "金蛇剑法":
-                _money = 50;
+                _fame = 50;
                 break;
             case "摩诃指":
-                _money = 40;
+                _fame = 40;
                 break;
             case "多罗叶指":
-                _money = 250;
+                _fame = 250;
                 break;
             case "夏侯箭术":
-                _money = 20;
+                _fame = 20;
                 break;
         }
-        if (saveData.Character.Fame >= _money)
+        if (saveData.Character.Fame >= _fame)
         {
-            saveData.Character.Fame -= _money;
+            saveData.Character.Fame -= _fame;
             AddSkill(skill);
         }
         else

@@ -459,37 +459,37 @@ public partial class GameManager : MonoBehaviour
                 }
             }
 
-            List<int> ii = new List<int>();
-            List<int> ji = new List<int>();
-            List<int> pi = new List<int>();
-            List<int> zi = new List<int>();
-            List<int> ci = new List<int>();
-            List<int> oi = new List<int>();
+            List<int> whiteitems = new List<int>();
+            List<int> limeitems = new List<int>();
+            List<int> cyanitems = new List<int>();
+            List<int> purpleitems = new List<int>();
+            List<int> reditems = new List<int>();
+            List<int> orangeitems = new List<int>();
             for (int a = 0; a < gameData.Item.Count; a++)
             {
                 if (gameData.Item[a].Rarity == "white")
                 {
-                    ii.Add(a);
+                    whiteitems.Add(a);
                 }
                 else if (gameData.Item[a].Rarity == "lime")
                 {
-                    ji.Add(a);
+                    limeitems.Add(a);
                 }
                 else if (gameData.Item[a].Rarity == "cyan")
                 {
-                    pi.Add(a);
+                    cyanitems.Add(a);
                 }
                 else if (gameData.Item[a].Rarity == "purple")
                 {
-                    zi.Add(a);
+                    purpleitems.Add(a);
                 }
                 else if (gameData.Item[a].Rarity == "red")
                 {
-                    ci.Add(a);
+                    reditems.Add(a);
                 }
                 else if (gameData.Item[a].Rarity == "orange")
                 {
-                    oi.Add(a);
+                    orangeitems.Add(a);
                 }
             }
 
@@ -500,7 +500,7 @@ public partial class GameManager : MonoBehaviour
             int n1 = 0;
             if (i < 0.04f)
             {
-                q = oi[Random.Range(0, oi.Count)];
+                q = orangeitems[Random.Range(0, orangeitems.Count)];
                 if (Random.Range(0f, 1f) < 0.02f)
                 {
                     n1 = 2;
@@ -512,7 +512,7 @@ public partial class GameManager : MonoBehaviour
             }
             else if (i < 0.1f)
             {
-                q = ci[Random.Range(0, ci.Count)];
+                q = reditems[Random.Range(0, reditems.Count)];
                 if (Random.Range(0f, 1f) < 0.05f)
                 {
                     n1 = 2;
@@ -524,24 +524,24 @@ public partial class GameManager : MonoBehaviour
             }
             else if (i < 0.18f)
             {
-                q = zi[Random.Range(0, zi.Count)];
+                q = purpleitems[Random.Range(0, purpleitems.Count)];
                 // Nested Range calls skew counts toward 1. For example, this gives 1 to 3,
                 // weighted low, because the exclusive upper bound is itself random.
                 n1 = Random.Range(1, Random.Range(1, Random.Range(1, 5)));
             }
             else if (i < 0.28f)
             {
-                q = pi[Random.Range(0, pi.Count)];
+                q = cyanitems[Random.Range(0, cyanitems.Count)];
                 n1 = Random.Range(1, Random.Range(1, 4));
             }
             else if (i < 0.55f)
             {
-                q = ji[Random.Range(0, ji.Count)];
+                q = limeitems[Random.Range(0, limeitems.Count)];
                 n1 = Random.Range(1, Random.Range(2, Random.Range(2, 6)));
             }
             else
             {
-                q = ii[Random.Range(0, ii.Count)];
+                q = whiteitems[Random.Range(0, whiteitems.Count)];
                 n1 = Random.Range(1, Random.Range(2, Random.Range(3, Random.Range(4, 8))));
             }
             int num = n[Random.Range(0, n.Count)];

@@ -14,19 +14,19 @@ public partial class GameManager : MonoBehaviour
         switch (name)
         {
             case "菊花":
-                if (saveData.Npc[npcname].Name == "兰花") { AddFeeling(saveData.Npc[npcname].Name, -10); }
-                else { AddFeeling(saveData.Npc[npcname].Name, 3); }
+                if (saveData.Npc[npcindex].Name == "兰花") { AddFeeling(saveData.Npc[npcindex].Name, -10); }
+                else { AddFeeling(saveData.Npc[npcindex].Name, 3); }
                 break;
             case "香囊":
-                if (saveData.Npc[npcname].Name == "兰花" && IsMissStepOnly("我真的很喜欢你……", 1)) { MainFlowChart.SendFungusMessage("61香囊集齐"); }
-                AddFeeling(saveData.Npc[npcname].Name, 5);
+                if (saveData.Npc[npcindex].Name == "兰花" && IsMissStepOnly("我真的很喜欢你……", 1)) { MainFlowChart.SendFungusMessage("61香囊集齐"); }
+                AddFeeling(saveData.Npc[npcindex].Name, 5);
                 break;
             case "黄书":
-                if (saveData.Npc[npcname].Name == "李游乐") { AddFeeling(saveData.Npc[npcname].Name, 10); }
-                else { AddFeeling(saveData.Npc[npcname].Name, 3); }
+                if (saveData.Npc[npcindex].Name == "李游乐") { AddFeeling(saveData.Npc[npcindex].Name, 10); }
+                else { AddFeeling(saveData.Npc[npcindex].Name, 3); }
                 break;
             case "古董":
-                AddFeeling(saveData.Npc[npcname].Name, 10);
+                AddFeeling(saveData.Npc[npcindex].Name, 10);
                 break;
             default:
                 break;
@@ -52,13 +52,13 @@ public partial class GameManager : MonoBehaviour
         if (UnityEngine.Random.Range(0f, 1f) < f)
         {
             AddItem(gameData.Item[int.Parse(a.name)].Name, 1);
-            for (int i = 0; i < saveData.Npc[npcname].Item.Count; i++)
+            for (int i = 0; i < saveData.Npc[npcindex].Item.Count; i++)
             {
-                if (saveData.Npc[npcname].Item[i].Name == gameData.Item[int.Parse(a.name)].Name)
+                if (saveData.Npc[npcindex].Item[i].Name == gameData.Item[int.Parse(a.name)].Name)
                 {
-                    saveData.Npc[npcname].Item[i].Num -= 1;
-                    if (saveData.Npc[npcname].Item[i].Num == 0)
-                    { saveData.Npc[npcname].Item.RemoveAt(i); }
+                    saveData.Npc[npcindex].Item[i].Num -= 1;
+                    if (saveData.Npc[npcindex].Item[i].Num == 0)
+                    { saveData.Npc[npcindex].Item.RemoveAt(i); }
                 }
             }
             InfoShow("暗取成功！");
@@ -67,7 +67,7 @@ public partial class GameManager : MonoBehaviour
         else
         {
             InfoShow("暗取失败！好感度-5");
-            saveData.Npc[npcname].Feeling -= 5;
+            saveData.Npc[npcindex].Feeling -= 5;
         }
     }
 
@@ -145,40 +145,40 @@ public partial class GameManager : MonoBehaviour
 
     public void BattleAction()//战斗
     {
-        if (saveData.Npc[npcname].Kind == "物体")
+        if (saveData.Npc[npcindex].Kind == "物体")
         {
             InfoShow("不能与物体战斗！");
         }
         else
         {
             enemys = new List<string>();
-            if (saveData.Npc[npcname].Kind == "敌人")
+            if (saveData.Npc[npcindex].Kind == "敌人")
             {
                 // These boss names get a smaller group: the nested range tops out at 2, so a fight
                 // has at most 2 copies. The cubs and the dummy below can reach 4, and other
                 // enemies also reach 4.
-                if (saveData.Npc[npcname].Name == "野猪王" || saveData.Npc[npcname].Name == "黑虎王" || saveData.Npc[npcname].Name == "强盗王" || saveData.Npc[npcname].Name == "飞龙寨主")
+                if (saveData.Npc[npcindex].Name == "野猪王" || saveData.Npc[npcindex].Name == "黑虎王" || saveData.Npc[npcindex].Name == "强盗王" || saveData.Npc[npcindex].Name == "飞龙寨主")
                 {
                     // The upper bound is itself random and is re-rolled every time the loop
                     // condition is checked. So the number of enemies comes from a chain of rolls,
                     // and is at least 1 only when the first check passes.
                     for (int i = 0; i < UnityEngine.Random.Range(1, UnityEngine.Random.Range(1, 4)); i++)
                     {
-                        enemys.Add(saveData.Npc[npcname].Name);
+                        enemys.Add(saveData.Npc[npcindex].Name);
                     }
                 }
-                else if (saveData.Npc[npcname].Name == "幼年野猪" || saveData.Npc[npcname].Name == "木头人")
+                else if (saveData.Npc[npcindex].Name == "幼年野猪" || saveData.Npc[npcindex].Name == "木头人")
                 {
                     for (int i = 0; i < UnityEngine.Random.Range(1, UnityEngine.Random.Range(4, 6)); i++)
                     {
-                        enemys.Add(saveData.Npc[npcname].Name);
+                        enemys.Add(saveData.Npc[npcindex].Name);
                     }
                 }
                 else
                 {
                     for (int i = 0; i < UnityEngine.Random.Range(1, UnityEngine.Random.Range(3, 6)); i++)
                     {
-                        enemys.Add(saveData.Npc[npcname].Name);
+                        enemys.Add(saveData.Npc[npcindex].Name);
                     }
                 }
 
@@ -188,8 +188,8 @@ public partial class GameManager : MonoBehaviour
             {
                 // Starting a fight with a non-enemy character costs friendship and always produces
                 // a single opponent.
-                AddFeeling(saveData.Npc[npcname].Name, -5);
-                enemys.Add(saveData.Npc[npcname].Name);
+                AddFeeling(saveData.Npc[npcindex].Name, -5);
+                enemys.Add(saveData.Npc[npcindex].Name);
                 candie = true;
             }
             // -1 marks a free fight. BattlePlot stores its plot index here instead, so battle code
@@ -201,16 +201,16 @@ public partial class GameManager : MonoBehaviour
     }
 
     //对话
-    void GiveMission(string a, int b, int c, string e)
+    void GiveMission(string npcname, int mission, int step, string dialog)
     {
-        if (saveData.Npc[npcname].Name == a)
+        if (saveData.Npc[npcindex].Name == npcname)
         {
-            CreateDialog(b, c, a, e);
+            CreateDialog(mission, step, npcname, dialog);
         }
     }
     void GiveTalk(string name, string dialog)
     {
-        if (saveData.Npc[npcname].Name == name)
+        if (saveData.Npc[npcindex].Name == name)
         {
             CreateDialog(dialog);
         }
@@ -340,7 +340,7 @@ public partial class GameManager : MonoBehaviour
     public void TalkAction()//交流
     {
         // Friendship below -20 blocks all dialogue, including quest options.
-        if (saveData.Npc[npcname].Feeling < -20) { InfoShow("好感度过低，不能对话！"); return; }
+        if (saveData.Npc[npcindex].Feeling < -20) { InfoShow("好感度过低，不能对话！"); return; }
         PanelDialogue.SetActive(true);
         // Destroy is deferred until the end of the frame, so childCount stays stable for the whole
         // loop. The old buttons are gone before the next frame and do not mix with the new ones.
@@ -348,7 +348,7 @@ public partial class GameManager : MonoBehaviour
         {
             Destroy(PanelDialogue.transform.GetChild(1).GetChild(0).GetChild(a).gameObject);
         }
-        if (saveData.Npc[npcname].Kind != "物体")
+        if (saveData.Npc[npcindex].Kind != "物体")
         {
             CreateDialog("闲聊");
         }
@@ -565,7 +565,7 @@ public partial class GameManager : MonoBehaviour
         {
             // Everything after "额外" must be an integer, or int.Parse throws.
             int n = int.Parse(a.Replace("额外", string.Empty));
-            switch (saveData.Npc[npcname].Name)
+            switch (saveData.Npc[npcindex].Name)
             {
                 case "李游乐":
                     if (n == 0)
@@ -629,28 +629,28 @@ public partial class GameManager : MonoBehaviour
         b.transform.GetChild(0).GetComponent<Text>().text = a;
         b.GetComponent<Button>().onClick.AddListener(() => { WhatDialog(b.gameObject); });
     }
-    void CreateDialog(int s, int x, string a, string b)
+    void CreateDialog(int mission, int step, string npcname, string dialog)
     {
-        if (saveData.Npc[npcname].Name == a)
+        if (saveData.Npc[npcindex].Name == npcname)
         {
             GameObject d = Instantiate((GameObject)Resources.Load("Dialogue", typeof(GameObject)), PanelDialogue.transform.GetChild(1).GetChild(0));
             // The quest index goes in the button name and the step in child 1's name. WhatDialog
             // joins them with the NPC's name, e.g. quest 12, step 3, "俞岱岩" gives "123俞岱岩".
-            d.name = string.Empty + s;
-            d.transform.GetChild(1).gameObject.name = string.Empty + x;
-            switch (b)
+            d.name = string.Empty + mission;
+            d.transform.GetChild(1).gameObject.name = string.Empty + step;
+            switch (dialog)
             {
                 case "帮忙":
-                    b = "<color=blue>有什么需要帮忙的吗？</color>";
+                    dialog = "<color=blue>有什么需要帮忙的吗？</color>";
                     break;
                 case "干活":
-                    b = "<color=blue>最近有什么活吗？</color>";
+                    dialog = "<color=blue>最近有什么活吗？</color>";
                     break;
                 case "人手":
-                    b = "<color=blue>你们这缺不缺人手啊？</color>";
+                    dialog = "<color=blue>你们这缺不缺人手啊？</color>";
                     break;
             }
-            d.transform.GetChild(0).GetComponent<Text>().text = b;
+            d.transform.GetChild(0).GetComponent<Text>().text = dialog;
             d.GetComponent<Button>().onClick.AddListener(() => { WhatDialog(d.gameObject); });
         }
     }
@@ -659,7 +659,7 @@ public partial class GameManager : MonoBehaviour
         PanelDialogue.SetActive(false);
         if (a.transform.GetChild(1).gameObject.name == "-1")
         {
-            Flowchart.BroadcastFungusMessage(a.name + saveData.Npc[npcname].Name);
+            Flowchart.BroadcastFungusMessage(a.name + saveData.Npc[npcindex].Name);
         }
         else if (a.transform.GetChild(1).gameObject.name == "-2")
         {
@@ -667,7 +667,7 @@ public partial class GameManager : MonoBehaviour
         }
         else
         {
-            Flowchart.BroadcastFungusMessage(a.name + a.transform.GetChild(1).gameObject.name + saveData.Npc[npcname].Name);
+            Flowchart.BroadcastFungusMessage(a.name + a.transform.GetChild(1).gameObject.name + saveData.Npc[npcindex].Name);
         }
     }
     bool ItemCheck(string name, int num)//物品是否足够

@@ -55,7 +55,7 @@ public partial class GameManager : MonoBehaviour
         yield return null;
     }
     //读档存档系统
-    string damn = "REPLACE_WITH_32_CHAR_SECRET_KEY!";
+    string savekey = "REPLACE_WITH_32_CHAR_SECRET_KEY!";
     public string MapName;
     public string presentpanel;
     public GameObject PanelSave;
@@ -111,7 +111,7 @@ public partial class GameManager : MonoBehaviour
         saveData.Mapname= GameObject.Find("Canvas/HomeScreen/PanelBasic/MapName/Text").GetComponent<Text>().text;        
         // The JSON is encrypted before writing. LoadGame must decrypt with the same key, mode and
         // padding, or the file cannot be read back.
-        string encryption = ConductEncryption(JsonMapper.ToJson(saveData), damn);//生成Json形式数据
+        string encryption = ConductEncryption(JsonMapper.ToJson(saveData), savekey);//生成Json形式数据
         write.WriteLine(encryption);
         write.Close();//写完后关闭文件
         // The list is rebuilt so a new or overwritten save shows up at once.
@@ -137,9 +137,9 @@ public partial class GameManager : MonoBehaviour
         //加密器
         ICryptoTransform iCT = oRM.CreateEncryptor();
         byte[] bytes = Encoding.UTF8.GetBytes(_input);
-        byte[] inputValue = iCT.TransformFinalBlock(bytes, 0, bytes.Length);//密文字节序列
+        byte[] outputValue = iCT.TransformFinalBlock(bytes, 0, bytes.Length);//密文字节序列
         //将字节序列转为字符串
-        return System.Convert.ToBase64String(inputValue, 0, inputValue.Length);
+        return System.Convert.ToBase64String(outputValue, 0, outputValue.Length);
     }
 
     /// <summary>
@@ -176,8 +176,8 @@ public partial class GameManager : MonoBehaviour
     List<string> GetFileName(string dir, string ext)
     {
         List<string> names = new List<string>();
-        DirectoryInfo direction = new DirectoryInfo(dir);
-        FileInfo[] files = direction.GetFiles();
+        DirectoryInfo directory = new DirectoryInfo(dir);
+        FileInfo[] files = directory.GetFiles();
         foreach (FileInfo file in files)
         {
             // The extension compare ignores case, so ".JSON" files match too. "GameSave" is
@@ -217,7 +217,7 @@ public partial class GameManager : MonoBehaviour
         // launch; the reader is closed however the load ends.
         PlayerPrefs.SetInt("isload", 0);
         using StreamReader read = new StreamReader(Application.persistentDataPath + ("/GameSave") + PlayerPrefs.GetString("loadname") + ".json");
-        string decrypt = ConductDecrypt(read.ReadToEnd(), damn);//读为解密状态
+        string decrypt = ConductDecrypt(read.ReadToEnd(), savekey);//读为解密状态
         saveData = JsonMapper.ToObject<SaveData>(decrypt);//读取的数据
         // Saves that store Update as 0 are raised to 1 on load.
         if (saveData.Update ==0)
@@ -632,7 +632,7 @@ public partial class GameManager : MonoBehaviour
     public GameObject ShowCard;
     public Fungus.Flowchart MainFlowChart;
     public Fungus.Character m_player;
-    int npcname;
+    int npcindex;
     #endregion
     //奖励系统
     #region Reward

@@ -6,31 +6,31 @@ using UnityEngine;
 /// </summary>
 public class Shinning : MonoBehaviour
 {
-    private CanvasGroup moonCanvasGroup;
+    private CanvasGroup canvasGroup;
     public float flashSpeed = 0.5f;
     private bool isOn = true;//透明度加加逻辑
     private float maxAlpha = 1.0f;
     private float minAlpha = 0.25f;        // Use this for initialization
     void Start()
     {
-        moonCanvasGroup = GetComponent<CanvasGroup>();
+        canvasGroup = GetComponent<CanvasGroup>();
     }
     // Update is called once per frame
     void Update()
     {
         if (GameManager.Instance.PanelTreasure.activeInHierarchy)
         {
-            if (moonCanvasGroup.alpha < maxAlpha && isOn)
+            if (canvasGroup.alpha < maxAlpha && isOn)
             {
-                moonCanvasGroup.alpha += flashSpeed * Time.deltaTime;
+                canvasGroup.alpha += flashSpeed * Time.deltaTime;
             }
             else
             {
                 // Once alpha reaches the maximum it falls until it is below the minimum, then
                 // rises again.
                 isOn = false;
-                moonCanvasGroup.alpha -= flashSpeed * Time.deltaTime;
-                if (moonCanvasGroup.alpha < minAlpha)
+                canvasGroup.alpha -= flashSpeed * Time.deltaTime;
+                if (canvasGroup.alpha < minAlpha)
                 {
                     isOn = true;
                 }
