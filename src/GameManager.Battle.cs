@@ -49,7 +49,7 @@ public partial class GameManager : MonoBehaviour
 
         // The value is formatted to two decimals; 3.456 shows as +3.46. A kind outside 0 to 4
         // leaves the label empty.
-        return n + "+" + string.Format("{0:f2}", num) + string.Empty;
+        return n + "+" + string.Format("{0:f2}", num);
     }
     /// <summary>
     /// 带稀有度颜色的角色名

@@ -58,8 +58,7 @@ public partial class GameManager : MonoBehaviour
     }
     private void NormalAttack(int who)
     {//普攻
-        int times = 1;
-        CalculateDemage(who, BNAttack(who), times);
+        CalculateDemage(who, BNAttack(who), 1);
         UpdateMessage(ColorUnitName(who) + "进行了<color=white>普通攻击</color>。");
         UpdateAction(whatunit[who], "<color=white>普通攻击</color>");
         StartCoroutine(WaitEnd());
@@ -691,8 +690,7 @@ public partial class GameManager : MonoBehaviour
     private void UpdateMessage(string a)
     {
         battlemessage.Add(a + "\n");
-        Text create = BattleMessage.transform.GetChild(0).GetChild(0).GetComponent<Text>();
-        create.text = create.text + a + "\n";
+        BattleMessage.transform.GetChild(0).GetChild(0).GetComponent<Text>().text += a + "\n";
     }
 
     //选择目标的列表

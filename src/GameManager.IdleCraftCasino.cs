@@ -202,11 +202,10 @@ public partial class GameManager : MonoBehaviour
         // shown.
         if (saveData.Guajis.Count < 10)
         {
-            int e = 0;
             string a = g.name;
             // The experience amount comes from the card's Effect text with its fixed prefix
             // removed. "可进行6小时的挂机，获得经验500" gives 500. Any other wording makes int.Parse throw.
-            e = int.Parse(gameData.Item[WhatItem(a)].Effect.Replace("可进行6小时的挂机，获得经验", string.Empty));
+            int e = int.Parse(gameData.Item[WhatItem(a)].Effect.Replace("可进行6小时的挂机，获得经验", string.Empty));
             if (ItemNum(a) > 0)
             {
                 // Random.Range with ints excludes the upper bound, so the end time is 6 hours plus
@@ -246,8 +245,7 @@ public partial class GameManager : MonoBehaviour
     {
         string tmp = string.Empty;
         int num = 0;
-        int index = MakeLevel1.value;
-        switch (index)
+        switch (MakeLevel1.value)
         {
             #region
             case 0:
@@ -323,8 +321,7 @@ public partial class GameManager : MonoBehaviour
     {
         string tmp = string.Empty;
         int num = 0;
-        int index = MakeLevel.value;
-        switch (index)
+        switch (MakeLevel.value)
         {
             #region
             case 0:
@@ -457,8 +454,7 @@ public partial class GameManager : MonoBehaviour
         // MedicineConfim reads them as they were left here.
         menames = new List<string>();
         menums = new List<int>();
-        int index = MedicineKind.value;
-        switch (index)
+        switch (MedicineKind.value)
         {
             #region
             case 0:
@@ -575,8 +571,7 @@ public partial class GameManager : MonoBehaviour
         // CookConfim.
         conames = new List<string>();
         conums = new List<int>();
-        int index = CookKind.value;
-        switch (index)
+        switch (CookKind.value)
         {
             #region
             case 0:

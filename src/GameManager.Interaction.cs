@@ -108,7 +108,7 @@ public partial class GameManager : MonoBehaviour
     private void MessageShow(string str)
     {
         GameObject message = Resources.Load("Message", typeof(GameObject)) as GameObject;
-        GameObject messageinfo = (GameObject)Instantiate(message, GameObject.Find("Canvas/HomeScreen/PanelBasic/Message/Image/Content").transform);
+        GameObject messageinfo = Instantiate(message, GameObject.Find("Canvas/HomeScreen/PanelBasic/Message/Image/Content").transform);
         //消息内容编辑
         messageinfo.GetComponent<Text>().text = str;
         //限制消息显示数量
@@ -289,7 +289,7 @@ public partial class GameManager : MonoBehaviour
                 for (int i = 0; i < this.saveData.Character.Skill.Count; i++)
                 {
                     GameObject itemgrid = Resources.Load("ItemGrid", typeof(GameObject)) as GameObject;
-                    GameObject item = (GameObject)Instantiate(itemgrid, this.PanelBuis.transform.GetChild(3).GetChild(0).GetChild(0));
+                    GameObject item = Instantiate(itemgrid, this.PanelBuis.transform.GetChild(3).GetChild(0).GetChild(0));
                     int index = 0;
                     for (int j = 0; j < this.saveData.Skill.Count; j++)
                     {
@@ -318,7 +318,7 @@ public partial class GameManager : MonoBehaviour
                     if (this.saveData.Item[i].Kind == "丹药" && this.saveData.Item[i].Num > 0)
                     {
                         GameObject itemgrid = Resources.Load("ItemGrid", typeof(GameObject)) as GameObject;
-                        GameObject item = (GameObject)Instantiate(itemgrid, this.PanelBuis.transform.GetChild(3).GetChild(0).GetChild(0));
+                        GameObject item = Instantiate(itemgrid, this.PanelBuis.transform.GetChild(3).GetChild(0).GetChild(0));
                         // Here the grid name is an index into saveData.Item. The trade, gift and
                         // steal grids store a gameData.Item index from WhatItem instead, so what
                         // the name means depends on which panel built it.
@@ -348,7 +348,7 @@ public partial class GameManager : MonoBehaviour
                 for (int i = 0; i < this.trades.Count; i++)
                 {
                     GameObject itemgrid = Resources.Load("ItemGrid", typeof(GameObject)) as GameObject;
-                    GameObject item = (GameObject)Instantiate(itemgrid, this.PanelUis.transform.GetChild(3).GetChild(1).GetChild(0));
+                    GameObject item = Instantiate(itemgrid, this.PanelUis.transform.GetChild(3).GetChild(1).GetChild(0));
                     item.name = string.Empty + WhatItem(this.trades[i]);
                     item.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = Resources.Load("Item" + this.trades[i], typeof(Sprite)) as Sprite;
                     // The rarity value is used as the colour in a Unity rich-text tag.
@@ -369,7 +369,7 @@ public partial class GameManager : MonoBehaviour
                     if (this.saveData.Item[i].Kind == "礼物" && this.saveData.Item[i].Num > 0)
                     {
                         GameObject itemgrid = Resources.Load("ItemGrid", typeof(GameObject)) as GameObject;
-                        GameObject item = (GameObject)Instantiate(itemgrid, this.PanelUis.transform.GetChild(3).GetChild(1).GetChild(0));
+                        GameObject item = Instantiate(itemgrid, this.PanelUis.transform.GetChild(3).GetChild(1).GetChild(0));
                         item.name = string.Empty + WhatItem(this.saveData.Item[i].Name);
                         item.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = Resources.Load("Item" + this.saveData.Item[i].Name, typeof(Sprite)) as Sprite;
                         item.transform.GetChild(1).GetComponent<Text>().text = ColorItemName(this.saveData.Item[i].Name);
@@ -389,7 +389,7 @@ public partial class GameManager : MonoBehaviour
                 for (int i = 0; i < this.saveData.Npc[this.npcindex].Item.Count; i++)
                 {
                     GameObject itemgrid = Resources.Load("ItemGrid", typeof(GameObject)) as GameObject;
-                    GameObject item = (GameObject)Instantiate(itemgrid, this.PanelUis.transform.GetChild(3).GetChild(1).GetChild(0));
+                    GameObject item = Instantiate(itemgrid, this.PanelUis.transform.GetChild(3).GetChild(1).GetChild(0));
                     item.name = string.Empty + WhatItem(this.saveData.Npc[this.npcindex].Item[i].Name);
                     item.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = Resources.Load("Item" + this.saveData.Npc[this.npcindex].Item[i].Name, typeof(Sprite)) as Sprite;
                     item.transform.GetChild(1).GetComponent<Text>().text = ColorItemName(this.saveData.Npc[this.npcindex].Item[i].Name);

@@ -340,8 +340,7 @@ public partial class GameManager : MonoBehaviour
             s = "你钓到了" + ColorItemName(fishs[fishkind]);
             AddItem(fishs[fishkind], 1);
         }
-        Text text = PanelFishing.transform.GetChild(1).GetChild(1).GetChild(0).GetComponent<Text>();
-        text.text = text.text + "\n" + s;
+        PanelFishing.transform.GetChild(1).GetChild(1).GetChild(0).GetComponent<Text>().text += "\n" + s;
         // This sets fishrate back to 1, so the next reel-in needs a new bite roll.
         FishReset();
     }

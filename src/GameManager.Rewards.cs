@@ -489,8 +489,7 @@ public partial class GameManager : MonoBehaviour
     /// </summary>
     public void GiveReward(GameObject reward)
     {
-        string type = reward.name;
-        switch (type)
+        switch (reward.name)
         {
             case "物品":
                 AddItem(reward.transform.GetChild(1).gameObject.name, int.Parse(reward.transform.GetChild(2).gameObject.name));
@@ -547,7 +546,6 @@ public partial class GameManager : MonoBehaviour
         _addlength = 0;
         _score = 0;
         int eq = WhatEquip(name);
-        string _rarity = rarity;
         int _level = gameData.Equip[eq].Level;
         switch (gameData.Equip[eq].Kind)
         {
@@ -580,7 +578,7 @@ public partial class GameManager : MonoBehaviour
         float multi=0;
         float min=0;
         float x =0;
-        switch (_rarity)
+        switch (rarity)
         {
             case "white":
                 ShowCard.transform.GetChild(1).GetComponent<Image>().color=Color.white;
@@ -701,12 +699,12 @@ public partial class GameManager : MonoBehaviour
         }
         // The sixth argument is score×1.5×(multi−1). For a white item with score 10 that is
         // (int)(10×1.5×0.6) = 9.
-        saveData.Equip.Add(new Equip(gameData.Equip[eq].Name, gameData.Equip[eq].Kind, _rarity, ss, _level, (int)(_score * 1.5 * (multi - 1f)), _in, _innum, _ad, _adnum, gameData.Equip[eq].Limit,_score));
+        saveData.Equip.Add(new Equip(gameData.Equip[eq].Name, gameData.Equip[eq].Kind, rarity, ss, _level, (int)(_score * 1.5 * (multi - 1f)), _in, _innum, _ad, _adnum, gameData.Equip[eq].Limit,_score));
         // The score is shown with two decimals.
-        ShowCard.transform.GetChild(1).GetChild(1).GetChild(0).GetComponent<Text>().text = "<size=65><color=" + _rarity + ">" + gameData.Equip[eq].Name + "</color></size>\n\n<size=60>" + ChRarity(_rarity) + "</size>\n\n等级：" + _level + "级\n\n种类：" + gameData.Equip[eq].Kind + "\n\n评分：" + string.Format("{0:f2}", _score);
+        ShowCard.transform.GetChild(1).GetChild(1).GetChild(0).GetComponent<Text>().text = "<size=65><color=" + rarity + ">" + gameData.Equip[eq].Name + "</color></size>\n\n<size=60>" + ChRarity(rarity) + "</size>\n\n等级：" + _level + "级\n\n种类：" + gameData.Equip[eq].Kind + "\n\n评分：" + string.Format("{0:f2}", _score);
         ShowCard.transform.GetChild(1).GetChild(1).GetChild(1).GetComponent<Image>().sprite = (Sprite)Resources.Load("Equip" + gameData.Equip[eq].Name, typeof(Sprite));
         ShowCard.SetActive(true);
-        CardColor(_rarity);
+        CardColor(rarity);
     }
 
     private void AddItem(string name,int num)

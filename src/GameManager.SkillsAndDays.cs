@@ -525,8 +525,8 @@ public partial class GameManager : MonoBehaviour
             else if (i < 0.18f)
             {
                 q = purpleitems[Random.Range(0, purpleitems.Count)];
-                // Nested Range calls skew counts toward 1. For example, this gives 1 to 3,
-                // weighted low, because the exclusive upper bound is itself random.
+                // Nested Range calls skew counts toward 1. For example, this gives 1 or 2,
+                // mostly 1, because the exclusive upper bound is itself random.
                 n1 = Random.Range(1, Random.Range(1, Random.Range(1, 5)));
             }
             else if (i < 0.28f)

@@ -284,7 +284,7 @@ public partial class GameManager : MonoBehaviour
             startstats[i] = Random.Range(10, 31);
         }
         startstats[12] = Random.Range(5, 100);//悟性
-        for (int i = 0; i < 13; i++)
+        for (int i = 0; i < startstats.Length; i++)
         {
             // Each of the 13 stats is shown in the matching child row, so the panel needs at least
             // 13 rows in this order.
@@ -815,24 +815,5 @@ public partial class GameManager : MonoBehaviour
     #endregion
     #region 静态数据
     public Text MoneyText;
-    static Dictionary<string, int> wm;
-    static Dictionary<string, int> wn;
-    static Dictionary<string, int> wo;
-    static Dictionary<string, int> wp;
-    static Dictionary<string, int> wq;
-    static Dictionary<string, int> ws;
-    static Dictionary<string, int> wt;
-    static Dictionary<string, int> wu;
-    static Dictionary<string, int> wv;
-    static Dictionary<string, int> ww;
-    static Dictionary<string, int> wx;
-    static Dictionary<string, int> wy;
-    static Dictionary<string, int> wz;
-    static Dictionary<string, int> xa;
-    static Dictionary<string, int> xb;
-    static Dictionary<string, int> xc;
-    static Dictionary<string, int> xd;
-    static Dictionary<string, int> xe;
-    static Dictionary<string, int> xf;
     #endregion
 }
