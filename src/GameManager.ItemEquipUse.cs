@@ -545,11 +545,11 @@ public partial class GameManager : MonoBehaviour
         }
         if (canequip)
         {
-            int view = 0;
+            int failreason = 0;
             // Level is checked first. Skill limits are checked only when the level passes, and any
-            // one failing limit gives view 2. Limit names not listed below are ignored.
+            // one failing limit gives failreason 2. Limit names not listed below are ignored.
             if (saveData.Equip[int.Parse(a.name)].Level > saveData.Character.Level)
-                view = 1;
+                failreason = 1;
             else
             {
                 for (int i = 0; i < saveData.Equip[int.Parse(a.name)].Limit.Count; i++)
@@ -558,38 +558,38 @@ public partial class GameManager : MonoBehaviour
                     {
                         case "拳掌":
                             if (saveData.Character.Quan < saveData.Equip[int.Parse(a.name)].Limit[i].Num)
-                                view = 2;
+                                failreason = 2;
                             break;
                         case "刀剑":
                             if (saveData.Character.Dao < saveData.Equip[int.Parse(a.name)].Limit[i].Num)
-                                view = 2;
+                                failreason = 2;
                             break;
                         case "棍棒":
                             if (saveData.Character.Gun < saveData.Equip[int.Parse(a.name)].Limit[i].Num)
-                                view = 2;
+                                failreason = 2;
                             break;
                         case "暗器":
                             if (saveData.Character.Anqi < saveData.Equip[int.Parse(a.name)].Limit[i].Num)
-                                view = 2;
+                                failreason = 2;
                             break;
                         case "内功":
                             if (saveData.Character.Nei < saveData.Equip[int.Parse(a.name)].Limit[i].Num)
-                                view = 2;
+                                failreason = 2;
                             break;
                         case "医术":
                             if (saveData.Character.Yi < saveData.Equip[int.Parse(a.name)].Limit[i].Num)
-                                view = 2;
+                                failreason = 2;
                             break;
                         case "毒术":
                             if (saveData.Character.Du < saveData.Equip[int.Parse(a.name)].Limit[i].Num)
-                                view = 2;
+                                failreason = 2;
                             break;
                     }
                 }
             }
-            if (view == 1)
+            if (failreason == 1)
                 InfoShow("等级不足，无法装备！");
-            else if (view == 2)
+            else if (failreason == 2)
                 InfoShow("不满足装备要求！");
             else
             {

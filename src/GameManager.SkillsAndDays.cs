@@ -18,12 +18,12 @@ public partial class GameManager : MonoBehaviour
         // maxed and no array lookup at Level is attempted.
         if (saveData.Book[num].Level < saveData.Book[num].Use.Length)
         {
-            // flag values: 0 = may learn, 1 = not enough points, 2 = a Limit requirement failed.
+            // failreason: 0 = may learn, 1 = not enough points, 2 = a Limit requirement failed.
             // Points are checked first, so a player short on both sees only the points message.
-            int flag = 0;
+            int failreason = 0;
             if (saveData.Book[num].Use[saveData.Book[num].Level] > saveData.Character.Point)
             {
-                flag = 1;
+                failreason = 1;
             }
             else
             {
@@ -36,13 +36,13 @@ public partial class GameManager : MonoBehaviour
                         case "善恶":
                             if (saveData.Character.Good < saveData.Book[num].Limit[a].Num)
                             {
-                                flag = 2;
+                                failreason = 2;
                             }
                             break;
                     }
                 }
             }
-            if (flag == 0)
+            if (failreason == 0)
             {
                 // Points are deducted before the gains are applied; this branch is reached only
                 // when the cost is no greater than Point, so Point never goes negative here.
@@ -129,11 +129,11 @@ public partial class GameManager : MonoBehaviour
                 // Rebuilds the current panel so the new level and point total are shown.
                 CreateItem(presentpanel);
             }
-            else if (flag == 1)
+            else if (failreason == 1)
             {
                 InfoShow("技能点不足！");
             }
-            else if (flag == 2)
+            else if (failreason == 2)
             {
                 InfoShow("不满足学习条件！");
             }
